@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LoadScript : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		GameData.GetInstance ().CanPushUIFlg = true;
+		GlobalObject.LoadLevelWithString ("Game", "title");
+	}
+}
