@@ -31,4 +31,27 @@ public static class TransformExtensions {
 
 		return 0.0f; // 右を向
 	}
+
+	/// <summary>
+	/// ローカル座標の x, y を変える(z はそのまま)
+	/// </summary>
+	public static void SetLocalPosition(this Transform self, float x, float y) {
+		Vector3 pos = self.localPosition;
+		pos.x = x;
+		pos.y = y;
+		self.localPosition = pos;
+	}
+
+	public static void SetLocalScale(this Transform self, float x, float y, float z) {
+		self.localScale = new Vector3(x, y, z);
+	}
+
+	/// <summary>
+	/// ローカル回転の y だけを変える
+	/// </summary>
+	public static void SetLocalEulerAnglesY(this Transform self, float y) {
+		Vector3 angles = self.localEulerAngles;
+		angles.y = y;
+		self.localEulerAngles = angles;
+	}
 }

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test plays a fresh game through the player, as the start joins it: its own save folder,
+/// the game's static state as on a new launch, and the player's lines captured.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly StringWriter Out = new StringWriter();
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        Restart();
+    }
+
+    /// <summary>Quits and starts the program again: the save folder stays, everything else is new.</summary>
+    protected void Restart()
+    {
+        Player.Out = TextWriter.Null;
+        Player.Reset();
+        ResetStatics(typeof(GameData).Assembly);
+        ResetStatics(typeof(Player).Assembly);
+        PlayerPrefs.Reload();
+        Player.Out = Out;
+        string scenes = Path.Combine(AppContext.BaseDirectory, "Scenes");
+        Player.AddScene("Game", File.ReadAllText(Path.Combine(scenes, "Game.outline")));
+        Player.AddScene("Black", File.ReadAllText(Path.Combine(scenes, "Black.outline")));
+    }
+
+    static void ResetStatics(Assembly assembly)
+    {
+        foreach (var type in assembly.GetTypes())
+        {
+            if (type.Namespace != null && type.Namespace.StartsWith("UnityEngine") || type.IsGenericTypeDefinition) continue;
+            if (type.Name.Contains("<")) continue;
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            type.TypeInitializer?.Invoke(null, null);
+        }
+    }
+
+    protected void Start(string scene = "Game") { Player.Start(scene); }
+    protected void Run(params string[] commands) { foreach (var c in commands) Player.Command(c); }
+    protected string Output { get { return Out.ToString(); } }
+    protected string Screen() { return string.Join("\n", Player.Look()); }
+    protected void Clear() { Out.GetStringBuilder().Clear(); }
+
+    public void Dispose()
+    {
+        Player.Out = TextWriter.Null;
+        Player.Reset();
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+}
