@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+public class LaunchTests : GameTest
+{
+    [Fact]
+    public void LaunchShowsAttentionThenTheTitleWithSoundAndInterstitial()
+    {
+        Start();
+        Assert.Contains("Attention", Screen());
+        Assert.False(GameData.GetInstance().CanTouchFlg);
+
+        Run("wait 5");
+        string screen = Screen();
+        Assert.DoesNotContain("Attention", screen);
+        foreach (var button in new[] { "Start", "NewGame", "Config", "Portal", "Achievement", "Share", "Link" })
+            Assert.Contains("TitleMain/" + button + " ", screen);
+        Assert.Contains("(tap)", screen);
+        Assert.Contains("[audio] play 83 vol 0.5", Output);
+        Assert.Contains("[ad] interstitial 0", Output);
+        Assert.Null(GameObject.Find("AdsBack"));
+    }
+
+    [Fact]
+    public void BlackSceneGoesStraightToTheTitle()
+    {
+        Start("Black");
+        Run("wait 1");
+        Assert.Contains("TitleMain/Start", Screen());
+        Assert.DoesNotContain("Attention", Screen());
+        Assert.Equal("title", GlobalObject.getInstance().StringParam);
+    }
+
+    [Fact]
+    public void TapThatReachesNothingSaysSo()
+    {
+        Start();
+        Run("wait 5", "tap FullImgCanvas/Image", "tap Nowhere/AtAll");
+        Assert.Contains("reaches nothing", Output);
+        Assert.Contains("no active object Nowhere/AtAll", Output);
+    }
+}
