@@ -14,15 +14,14 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return m_Origin; } }
+        public Vector3 direction { get { return m_Direction; } }
         public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -49,19 +48,6 @@ namespace UnityEngine
             hi = new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z));
             m_Center = (lo + hi) * 0.5f;
             m_Extents = (hi - lo) * 0.5f;
-        }
-
-        /// <summary>Whether the two boxes touch or overlap.</summary>
-        public bool Intersects(Bounds other)
-        {
-            Vector3 a = min, b = max, c = other.min, d = other.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 a = min, b = max;
-            return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
         }
 
         public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
@@ -106,24 +92,23 @@ namespace UnityEngine
             // localOrigin + t * localStep.
             Vector3 o = transform.InverseTransformPoint(ray.origin);
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
-            if (!LocalRaycast(o, d, out float t, out Vector3 localNormal) || t < 0f || t > maxDistance) return false;
+            if (!LocalRaycast(o, d, out float t) || t < 0f || t > maxDistance) return false;
             hitInfo.point = ray.GetPoint(t);
             hitInfo.distance = t;
-            hitInfo.normal = (transform.rotation * localNormal).normalized;
             hitInfo.collider = this;
             return true;
         }
 
-        internal virtual bool LocalRaycast(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        internal virtual bool LocalRaycast(Vector3 o, Vector3 d, out float t)
         {
-            return RayBox(LocalBounds(), o, d, out t, out normal);
+            return RayBox(LocalBounds(), o, d, out t);
         }
 
-        internal static bool RayBox(Bounds box, Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        /// <summary>Slab test: where the ray enters the box (0 when it starts inside).</summary>
+        internal static bool RayBox(Bounds box, Vector3 o, Vector3 d, out float t)
         {
-            t = 0f; normal = Vector3.zero;
+            t = 0f;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            int axis = 0; float sign = 0f;
             Vector3 lo = box.min, hi = box.max;
             for (int i = 0; i < 3; i++)
             {
@@ -133,15 +118,12 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                float s = -1f;
-                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; s = 1f; }
-                if (t1 > near) { near = t1; axis = i; sign = s; }
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > near) near = t1;
                 if (t2 < far) far = t2;
                 if (near > far || far < 0f) return false;
             }
-            if (near < 0f) { t = 0f; return true; }          // the ray starts inside the box
-            t = near;
-            normal[axis] = sign;
+            t = Math.Max(near, 0f);
             return true;
         }
 
@@ -228,9 +210,9 @@ namespace UnityEngine
         internal override Bounds LocalBounds() { return sharedMesh == null ? base.LocalBounds() : sharedMesh.bounds; }
 
         /// <summary>The nearest triangle of the mesh the ray crosses (either face).</summary>
-        internal override bool LocalRaycast(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        internal override bool LocalRaycast(Vector3 o, Vector3 d, out float t)
         {
-            t = 0f; normal = Vector3.zero;
+            t = 0f;
             if (sharedMesh == null) return false;
             Vector3[] v = sharedMesh.vertices;
             int[] tri = sharedMesh.triangles;
@@ -253,7 +235,6 @@ namespace UnityEngine
                 float k = Vector3.Dot(e2, q) * inv;
                 if (k < 0f || k >= best) continue;
                 best = k; hit = true;
-                normal = Vector3.Cross(e1, e2).normalized;
             }
             if (hit) t = best;
             return hit;

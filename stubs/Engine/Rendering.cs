@@ -48,11 +48,10 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         /// <summary>The viewport, in parts of the screen.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public Rect pixelRect
+        internal Rect pixelRect
         {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
         }
@@ -144,8 +143,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 8;
-        public virtual int height { get; set; } = 8;
+        public int width { get; internal set; } = 8;
+        public int height { get; internal set; } = 8;
     }
 
     public class Texture2D : Texture
@@ -155,7 +154,6 @@ namespace UnityEngine
 
         /// <summary>A plain grey JPEG of the texture's size (the placeholder art has no pixels to keep).</summary>
         public byte[] EncodeToJPG() { return Jpeg.Grey(width, height); }
-        public byte[] EncodeToJPG(int quality) { return EncodeToJPG(); }
     }
 
     /// <summary>A baseline greyscale JPEG whose every 8x8 block is mid grey: one DC and one AC Huffman code,
