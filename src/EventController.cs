@@ -242,8 +242,8 @@ public class EventController : CommonController {
 		{
 			return;
 		}
-		//テキストイベントの場合はメソッドだけの処理は行わない
-		if (event_key.StartsWith("TEXT_")) {
+		//テキストイベントと勾玉の場合はメソッドだけの処理は行わない
+		if (event_key.StartsWith("TEXT_") || event_key.StartsWith("MAGATAMA_")) {
 			return;
 		}
 

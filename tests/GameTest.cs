@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -35,6 +36,10 @@ public abstract class GameTest : IDisposable
         Player.AddScene("Black", File.ReadAllText(Path.Combine(scenes, "Black.outline")));
     }
 
+    // A type initializer runs once a process (invoking it again does nothing), so each static field's first
+    // value is kept and a string or value put back; any other reference goes back to null.
+    static readonly Dictionary<FieldInfo, object> Initial = new Dictionary<FieldInfo, object>();
+
     static void ResetStatics(Assembly assembly)
     {
         foreach (var type in assembly.GetTypes())
@@ -42,8 +47,11 @@ public abstract class GameTest : IDisposable
             if (type.Namespace != null && type.Namespace.StartsWith("UnityEngine") || type.IsGenericTypeDefinition) continue;
             if (type.Name.Contains("<")) continue;
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            {
+                if (f.IsLiteral || f.IsInitOnly) continue;
+                if (!Initial.TryGetValue(f, out object first)) Initial[f] = first = f.GetValue(null);
+                f.SetValue(null, first is string || f.FieldType.IsValueType ? first : null);
+            }
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity's sound and animation players: AudioSource (the speaker: each play or stop prints one
 // [audio] line naming the clip and its volume; a clip sounds for its length in simulated time), AudioClip,
 // Animator (a played state whose outline names a message sends it a short fixed time later, as the clip's
-// animation event would) and RuntimeAnimatorController.
+// animation event would; a state given as localPosition(x,y,z) moves the object to the pose its clip ends in)
+// and RuntimeAnimatorController.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,6 +108,13 @@ namespace UnityEngine
             int play = ++m_Plays;
             if (!isActiveAndEnabled || stateName == null) return;
             if (!StateMessages.TryGetValue(stateName, out string message)) return;
+            if (message.StartsWith("localPosition("))
+            {
+                // The clip animates the position; the object keeps the clip's last pose.
+                float[] n = Array.ConvertAll(message.Substring(14).TrimEnd(')').Split(','), s => float.Parse(s.Trim(), CultureInfo.InvariantCulture));
+                transform.localPosition = new Vector3(n[0], n[1], n[2]);
+                return;
+            }
             Player.Schedule(MessageDelay, () =>
             {
                 if (this == null || gameObject == null || play != m_Plays || !isActiveAndEnabled) return;
