@@ -29,7 +29,7 @@ using LitJson;
 *
 * コールバックには返信を IDictionary で渡す(値はすべて文字列: "magatama" も "5" のように)
 * 通信できなかったときは {"status":"ERROR","message":"..."} を渡す
-* 通信は非同期で行い、コールバックはメインループ(Player.Schedule)で呼ぶ
+* 通信は非同期で行い、コールバックはメインループ(Player.Schedule)で呼ぶ(次のフレームは返信を待つ: Player.Await)
 */
 public class Client {
 
@@ -135,7 +135,7 @@ public class Client {
 			return;
 		}
 
-		request.ContinueWith(task => {
+		Player.Await(request.ContinueWith(task => {
 			IDictionary answer;
 			try {
 				HttpResponseMessage message = task.Result;
@@ -150,7 +150,7 @@ public class Client {
 				answer = ErrorDictionary(inner.Message);
 			}
 			CallBack(callback, answer);
-		});
+		}));
 	}
 
 	/// <summary>

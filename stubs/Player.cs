@@ -17,6 +17,7 @@ namespace UnityEngine
 
         static readonly object gate = new object();
         static readonly List<Timer> timers = new List<Timer>();
+        static readonly List<System.Threading.Tasks.Task> outside = new List<System.Threading.Tasks.Task>();
 
         /// <summary>Where the tagged lines go: the console, or a test's writer.</summary>
         public static TextWriter Out = Console.Out;
@@ -31,6 +32,11 @@ namespace UnityEngine
         /// <summary>Runs the action on the first frame whose Time.time has reached now + delay, never inside the
         /// call. Safe to call from another thread.</summary>
         public static void Schedule(float delaySeconds, Action action) { ScheduleFor(null, delaySeconds, action); }
+
+        /// <summary>Outside work (a request to a local server) that the next frame first waits for, in real time and
+        /// at most 15 s, as such an answer comes within a frame of the engine's, so what it schedules lands on that
+        /// frame. Safe to call from another thread.</summary>
+        public static void Await(System.Threading.Tasks.Task task) { lock (gate) outside.Add(task); }
 
         internal static void ScheduleFor(MonoBehaviour owner, float delay, Action action, string name = null)
         {
@@ -60,7 +66,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
-            lock (gate) timers.Clear();
+            lock (gate) { timers.Clear(); outside.Clear(); }
             Resources.ClearCache();
             SceneManager.pending = null;
             Time.time = 0f;
@@ -70,6 +76,9 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            System.Threading.Tasks.Task[] waiting;
+            lock (gate) { waiting = outside.ToArray(); outside.Clear(); }
+            try { System.Threading.Tasks.Task.WaitAll(waiting, TimeSpan.FromSeconds(15)); } catch (AggregateException) { }
             Time.frameCount++;
             Time.time += Time.FrameSeconds;
             Engine.RunStarts();
@@ -152,6 +161,14 @@ namespace UnityEngine
                 if (image != null && image.enabled && image.sprite != null) shown += " [" + image.sprite.name + "]";
                 bool tap = Tappable(go) != null;
                 if (shown.Length > 0 || tap) lines.Add(PathOf(go) + shown + (tap ? " (tap)" : ""));
+                // OnGUI runs as at a repaint; each label it lays out shows as a line of its object.
+                foreach (var mb in go.GetComponents<MonoBehaviour>())
+                {
+                    if (!mb.isActiveAndEnabled) continue;
+                    GUILayout.Drawn.Clear();
+                    Engine.Guard(() => Engine.Call(mb, "OnGUI"));
+                    foreach (string label in GUILayout.Drawn) lines.Add(PathOf(go) + " \"" + label.Replace("\n", "\\n") + "\"");
+                }
             }
             return lines;
         }
@@ -175,11 +192,27 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>The object at that path; a part "Name[n]" is the nth active child of that name (from 1),
+        /// for rows that share a name.</summary>
         static GameObject FindPath(string path)
         {
-            var go = GameObject.Find(path);
+            var go = path.Contains("[") ? FindNth(path) : GameObject.Find(path);
             if (go == null) Print("player", "no active object " + path);
             return go;
+        }
+
+        static GameObject FindNth(string path)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            Transform t = Engine.Roots().FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy)?.transform;
+            for (int i = 1; i < parts.Length && t != null; i++)
+            {
+                string name = parts[i];
+                int n = 1, open = name.LastIndexOf('[');
+                if (open > 0 && name.EndsWith("]")) { n = int.Parse(name.Substring(open + 1, name.Length - open - 2), CultureInfo.InvariantCulture); name = name.Substring(0, open); }
+                t = t.Children().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+            }
+            return t?.gameObject;
         }
 
         static Vector2 ScreenPoint(GameObject go)

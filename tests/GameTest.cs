@@ -27,6 +27,7 @@ public abstract class GameTest : IDisposable
     {
         Player.Out = TextWriter.Null;
         Player.Reset();
+        UnityEngine.Random.InitState(1);
         ResetStatics(typeof(GameData).Assembly);
         ResetStatics(typeof(Player).Assembly);
         PlayerPrefs.Reload();

@@ -1,7 +1,8 @@
 // Stand-in for Unity's sound and animation players: AudioSource (the speaker: each play or stop prints one
 // [audio] line naming the clip and its volume; a clip sounds for its length in simulated time), AudioClip,
 // Animator (a played state whose outline names a message sends it a short fixed time later, as the clip's
-// animation event would; a state given as localPosition(x,y,z) moves the object to the pose its clip ends in)
+// animation events would, with a parameter each: Message(arg); Message2; Entry=State plays when it becomes
+// active; a state given as localPosition(x,y,z) moves the object to the pose its clip ends in)
 // and RuntimeAnimatorController.
 using System;
 using System.Collections.Generic;
@@ -118,8 +119,23 @@ namespace UnityEngine
             Player.Schedule(MessageDelay, () =>
             {
                 if (this == null || gameObject == null || play != m_Plays || !isActiveAndEnabled) return;
-                gameObject.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
+                // "A(arg); B": the clip's events in order, each with its one parameter.
+                foreach (string ev in message.Split(';'))
+                {
+                    string name = ev.Trim();
+                    int open = name.IndexOf('(');
+                    string arg = open < 0 ? null : name.Substring(open + 1).TrimEnd(')').Trim();
+                    if (open >= 0) name = name.Substring(0, open).Trim();
+                    gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
+                }
             });
+        }
+
+        /// <summary>An animator that becomes active and enabled plays its controller's default state, which the
+        /// outline names as Entry=State.</summary>
+        internal void Enter()
+        {
+            if (StateMessages.TryGetValue("Entry", out string state)) Play(state);
         }
     }
 }

@@ -539,6 +539,7 @@ namespace UnityEngine
 
         internal static void Awaken(Component c)
         {
+            if (c is Animator anim && anim.isActiveAndEnabled) anim.Enter();
             if (!(c is MonoBehaviour mb)) return;
             if (!behaviours.Contains(mb)) behaviours.Add(mb);
             if (!mb.m_Awoken) { mb.m_Awoken = true; Call(mb, "Awake"); }
@@ -556,6 +557,7 @@ namespace UnityEngine
                 if (!IsUnder(g, go)) continue;
                 foreach (var c in g.m_Components.ToList())
                 {
+                    if (now && c is Animator && !c.m_Destroyed) Awaken(c);
                     if (c.m_Destroyed || !(c is MonoBehaviour mb)) continue;
                     if (now) Awaken(mb);
                     else if (mb.m_Enabled && mb.m_Awoken) Call(mb, "OnDisable");

@@ -367,7 +367,10 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static void Label(string text) { }
+        internal static readonly List<string> Drawn = new List<string>();
+
+        /// <summary>Lays out a label; the player's look shows it.</summary>
+        public static void Label(string text) { Drawn.Add(text ?? ""); }
     }
 
     public static class Gizmos

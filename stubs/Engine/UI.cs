@@ -99,7 +99,7 @@ namespace UnityEngine.UI
 
     /// <summary>An on/off switch. Setting isOn fires onValueChanged only when the value changes; in an
     /// active group, turning one on turns the others off, and the last one on stays on unless the group
-    /// allows all off.</summary>
+    /// allows all off. Its graphic (the check mark) shows while it is on.</summary>
     public class Toggle : MonoBehaviour
     {
         public class ToggleEvent : UnityEvent<bool> { }
@@ -107,6 +107,9 @@ namespace UnityEngine.UI
         bool m_IsOn;
         ToggleGroup m_Group;
         ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        /// <summary>The check mark: shown while the toggle is on.</summary>
+        public Graphic graphic;
 
         public bool interactable { get; set; } = true;
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -143,8 +146,16 @@ namespace UnityEngine.UI
                         m_Group.NotifyToggleOn(this);
                     }
                 }
+                PlayEffect();
                 onValueChanged.Invoke(m_IsOn);
             }
+        }
+
+        void OnEnable() { PlayEffect(); }
+
+        void PlayEffect()
+        {
+            if (graphic != null) graphic.enabled = m_IsOn;
         }
 
         bool Live { get { return gameObject != null && !gameObject.m_IsAsset; } }

@@ -1,0 +1,88 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class AchievementDebugTests : GameTest
+{
+    const string List = "Dbg/Scroll/Content/DbgListBtn(Clone)", Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
+
+    /// <summary>The debug list's row of that scene (SceneData order).</summary>
+    static string Row(string scene)
+    {
+        return List + "[" + (GameData.GetInstance().GetSceneDic().Keys.ToList().IndexOf(scene) + 1) + "]";
+    }
+
+    [Fact]
+    public void GooglePlayStaysDisconnected_AnalyticsHitsAndArchiveChecks()
+    {
+        Start();
+        Run("wait 5", "tap TitleMain/Achievement");
+        Assert.Equal(2, Regex.Matches(Output, @"\[gp\] connect").Count);
+        Assert.Contains("[gp] show achievements", Output);
+        Run("tap Dbg/List", "tap Dbg/Scroll/Reset");
+        Assert.Contains("[gp] reset all achievements", Output);
+
+        Run("tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
+        Assert.Contains("[ga] screen WareHouse", Output);
+        Run("tap Canvas/Message", "wait 1", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 2",
+            "tap FullImgCanvas/PREFAB_WAREHOUSE_NOISE/Off", "wait 2", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 1");
+        Assert.True(GameData.GetInstance().GetEventFlg("FLG_ACHIEVEMENT_RADIO"));
+        Assert.Contains("[ga] event category=GameCenterAchievement action=Unlocked label=No:2 value=1", Output);
+        Assert.DoesNotContain("[gp] unlock", Output);
+        Run("tap Canvas/Header/Ads");
+        Assert.Contains("[ga] event category=MovieAds action=PlayAds label=Header Ads value=1", Output);
+
+        var archives = new ArchiveController();
+        Assert.False(archives.IsGameCenterAchievementEnabled(12));
+        Run("tap Dbg/List", "tap " + Row("SCENE_STUDY_1"), "wait 2");
+        Assert.True(archives.IsGameCenterAchievementEnabled(12));
+        Assert.False(archives.IsGameCenterAchievementEnabled(14));
+        foreach (var key in GameData.GetInstance().GetArchiveDic().Keys) GameData.GetInstance().SetArchiveGet(key);
+        Assert.True(archives.IsGameCenterAchievementEnabled(14));
+    }
+
+    [Fact]
+    public void DebugJumpListsTheScenesAndLoadsTheChoiceWithItsFlagsAndItems()
+    {
+        var data = GameData.GetInstance();
+        data.SetEventFlg("FLG_GARDEN_LANTERN");
+        data.SetItemGet("item_battery");
+        data.SetItem = "item_battery";
+        Start();
+        Run("wait 5", "tap Dbg/List");
+        var rows = Screen().Split('\n').Where(l => l.StartsWith(List + "/Text")).ToList();
+        Assert.Equal(data.GetSceneDic().Values.Select(p => List + "/Text \"" + p.scene_content + "\""), rows);
+        Assert.Contains("Dbg/Scroll \"skill name: ", Screen());
+
+        Run("tap Dbg/Scroll/Texture2");
+        Assert.Equal("02_1", GameObject.Find("Dbg").GetComponent<TextureChangeTest>().sphere.GetComponent<MeshRenderer>().material.mainTexture.name);
+
+        Run("tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
+        Assert.Equal("SCENE_WAREHOUSE_2", data.SceneString);
+        Assert.Equal("game", GlobalObject.getInstance().StringParam);
+        Assert.Contains("FullImgCanvas/Image [WareHouse2]", Screen());
+        Assert.DoesNotContain("Dbg/Scroll", Screen());
+        Assert.False(data.GetEventFlg("FLG_GARDEN_LANTERN"));
+        Assert.False(data.GetItem("item_battery"));
+        Assert.Equal("", data.SetItem);
+        Assert.True(data.GetEventFlg("FLG_GET_MAP") && data.GetEventFlg("FLG_WAREHOUSE_KEY"));
+        Assert.True(data.GetItem("item_penlight"));
+        Assert.True(data.GetArchive("archive_nurse_memo"));
+        Assert.False(data.GetItem("archive_nurse_memo"));
+    }
+
+    [Fact]
+    public void PlayTimeGainsAMinuteEverySixtySecondsOfPlay()
+    {
+        Start();
+        Run("wait 5", "tap Dbg/List", "tap " + Row("SCENE_GARDEN_FIRST"), "wait 2");
+        Assert.Equal(0, GameData.GetInstance().PlayTime);
+        Run("wait 57");
+        Assert.Equal(0, GameData.GetInstance().PlayTime);
+        Run("wait 62");
+        Assert.Equal(2, GameData.GetInstance().PlayTime);
+        Restart();
+        Assert.Equal(2, GameData.GetInstance().PlayTime);
+    }
+}
