@@ -9,14 +9,7 @@ public class ArchiveTests : GameTest
     const string TextDetail = Pop + "ArchiveTextDetail(Clone)/", ImageDetail = Pop + "ArchiveImageDetail(Clone)/", Album = Pop + "ALBUM(Clone)/";
 
     /// <summary>Continues a saved game in the garden holding these archives (its post gives five more).</summary>
-    void Continue(params string[] archives)
-    {
-        var data = GameData.GetInstance();
-        data.SceneString = "SCENE_GARDEN_FIRST";
-        foreach (var archive in archives) data.SetArchiveGet(archive);
-        Start();
-        Run("wait 5", "tap TitleMain/Start", "wait 2");
-    }
+    void Continue(params string[] archives) { Continue("SCENE_GARDEN_FIRST", archives); }
 
     void OpenList(params string[] archives) { Continue(archives); Run("tap Canvas/Header/ArchiveButton"); }
 

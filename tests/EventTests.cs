@@ -6,19 +6,16 @@ public class EventTests : GameTest
 {
     const string G = "View/Garden(Clone)/", W = "FullImgCanvas/WareHouse2(Clone)/", Garden = "SCENE_GARDEN_FIRST";
     const string Note = "CONTENT_FULL_IMAG|note|GardenEvent", Has = "JUMP_EVENT_NO_WHEN_HAS_EVENT_FLG", Use = "JUMP_EVENT_NO_WHEN_USE_ITEM", Img = "JUMP_EVENT_NO_WHEN_SPECIFIED_FULL_IMG";
-    static GameData Data => GameData.GetInstance();
     static EventController Events => GameObject.Find("Manager").GetComponent<EventController>();
     static Image Full => GameObject.Find("FullImgCanvas/Image").GetComponent<Image>();
     static string Message => GameObject.Find("Canvas/Message/Text")?.GetComponent<Text>().text;
     static bool BackBtn => GameObject.Find("Manager/FullImageBackBtn") != null;
     bool Tappable(string path) => Screen().Contains(path + " (tap)");
 
-    void Continue(string scene, params string[] flags)
+    new void Continue(string scene, params string[] flags)
     {
-        Data.SceneString = scene;
-        foreach (var f in flags) Data.SetEventFlg(f);
-        Start();
-        Run("wait 5", "tap TitleMain/Start", "wait 4");
+        base.Continue(scene, flags);
+        Run("wait 2");
         Clear();
     }
 

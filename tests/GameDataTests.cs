@@ -3,8 +3,6 @@ using Xunit;
 
 public class GameDataTests : GameTest
 {
-    static GameData Data { get { return GameData.GetInstance(); } }
-
     [Fact]
     public void SceneGivesItsPlaceNumberAndFloor()
     {

@@ -56,6 +56,22 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    protected static GameData Data { get { return GameData.GetInstance(); } }
+
+    /// <summary>A saved game in that scene holding these keys (item_, archive_ or a flag), continued from the title.</summary>
+    protected void Continue(string scene, params string[] keys)
+    {
+        Data.SceneString = scene;
+        foreach (var key in keys)
+        {
+            if (key.StartsWith("item_")) Data.SetItemGet(key);
+            else if (key.StartsWith("archive_")) Data.SetArchiveGet(key);
+            else Data.SetEventFlg(key);
+        }
+        Start();
+        Run("wait 5", "tap TitleMain/Start", "wait 2");
+    }
+
     protected void Start(string scene = "Game") { Player.Start(scene); }
     protected void Run(params string[] commands) { foreach (var c in commands) Player.Command(c); }
     protected string Output { get { return Out.ToString(); } }

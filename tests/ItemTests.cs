@@ -7,15 +7,6 @@ public class ItemTests : GameTest
 {
     const string Pop = "Canvas/ItemPop/";
 
-    /// <summary>Continues a saved game in that scene holding these items (the garden's bench gives five).</summary>
-    void Continue(string scene, params string[] items)
-    {
-        var data = GameData.GetInstance();
-        data.SceneString = scene;
-        foreach (var item in items) data.SetItemGet(item);
-        Start();
-        Run("wait 5", "tap TitleMain/Start", "wait 2");
-    }
 
     static float Shade(string item) { return GameObject.Find(Pop + "ItemListBack/" + item).GetComponent<Image>().color.r; }
 

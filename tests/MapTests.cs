@@ -5,15 +5,6 @@ public class MapTests : GameTest
 {
     const string Pop = "Canvas/MapPop/";
 
-    /// <summary>Continues a saved game at this scene with these flags.</summary>
-    void Continue(string scene, params string[] flags)
-    {
-        var data = GameData.GetInstance();
-        data.SceneString = scene;
-        foreach (var flag in flags) data.SetEventFlg(flag);
-        Start();
-        Run("wait 5", "tap TitleMain/Start", "wait 2");
-    }
 
     /// <summary>Continues with the map found and opens it.</summary>
     void OpenMap(string scene, params string[] flags)

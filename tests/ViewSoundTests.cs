@@ -4,7 +4,6 @@ using Xunit;
 
 public class ViewSoundTests : GameTest
 {
-    static GameData Data => GameData.GetInstance();
     static SoundController Sound => SoundController.GetInstance();
     static Transform Cam => GameObject.Find("CameraObject").transform;
     static float Fov => GameObject.Find("CameraObject/Main Camera").GetComponent<Camera>().fieldOfView;
@@ -12,12 +11,6 @@ public class ViewSoundTests : GameTest
     static string Tex(string n) => Poly(n)[0].mainTexture.name;
     static bool Has(string path) => GameObject.Find(path) != null;
 
-    void Continue(string scene)
-    {
-        Data.SceneString = scene;
-        Start();
-        Run("wait 5", "tap TitleMain/Start", "wait 2");
-    }
 
     void Turn(float dx, int times = 1) { for (int i = 0; i < times; i++) Run("drag " + dx, "wait 3"); }
 
