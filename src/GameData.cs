@@ -141,28 +141,11 @@ public class GameData {
 	}
 
 	private void Load() {
-		save = null;
 		if (PlayerPrefs.HasKey(SAVE_KEY)) {
-			try {
-				save = JsonMapper.ToObject<SaveData>(PlayerPrefs.GetString(SAVE_KEY));
-			} catch (Exception e) {
-				Debug.LogError("セーブデータが読めません:" + e.Message);
-				save = null;
-			}
-		}
-		if (null == save) {
+			save = JsonMapper.ToObject<SaveData>(PlayerPrefs.GetString(SAVE_KEY));
+		} else {
 			save = new SaveData();
 		}
-
-		// 古いセーブデータで欠けている項目を補う
-		if (null == save.scene) save.scene = START_SCENE;
-		if (null == save.set_item) save.set_item = string.Empty;
-		if (null == save.event_flg_data) save.event_flg_data = new Dictionary<string, bool>();
-		if (null == save.has_item_data) save.has_item_data = new Dictionary<string, bool>();
-		if (null == save.has_archive_data) save.has_archive_data = new Dictionary<string, bool>();
-		if (null == save.used_hint) save.used_hint = new Dictionary<string, bool>();
-		if (null == save.read_file) save.read_file = new Dictionary<string, bool>();
-		if (null == save.is_achievement) save.is_achievement = new Dictionary<string, bool>();
 	}
 
 	private void Save() {
