@@ -557,10 +557,9 @@ namespace UnityEngine
                 if (!IsUnder(g, go)) continue;
                 foreach (var c in g.m_Components.ToList())
                 {
-                    if (now && c is Animator && !c.m_Destroyed) Awaken(c);
-                    if (c.m_Destroyed || !(c is MonoBehaviour mb)) continue;
-                    if (now) Awaken(mb);
-                    else if (mb.m_Enabled && mb.m_Awoken) Call(mb, "OnDisable");
+                    if (c.m_Destroyed) continue;
+                    if (now) Awaken(c);
+                    else if (c is MonoBehaviour mb && mb.m_Enabled && mb.m_Awoken) Call(mb, "OnDisable");
                 }
             }
         }
