@@ -462,11 +462,12 @@ public class GameData {
 		SetDicFlg(save.read_file, archive_key, true);
 	}
 
-	// 雑誌の切り抜きを見た回数
+	// 雑誌の切り抜きを見た回数 (切り抜きは3枚、最後の1枚で止まる)
+	private const int MAGAZINE_CLIP_COUNT = 3;
 	public int MagazineLookCount {
-		get { return save.magazineLookCount; }
+		get { return Mathf.Min(save.magazineLookCount, MAGAZINE_CLIP_COUNT); }
 		set {
-			save.magazineLookCount = value;
+			save.magazineLookCount = Mathf.Min(value, MAGAZINE_CLIP_COUNT);
 			Save();
 		}
 	}

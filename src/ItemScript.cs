@@ -217,7 +217,6 @@ public class ItemScript : MonoBehaviour {
                     SoundController.GetInstance().PlaySEWithVolume ("113", 1f);
                     MatchDetail.SetActive(false);
                     ItemBtn.SetActive(false);
-                    MatchEnd.SetActive(true);
                     Sprite[] SpriteArray = Resources.LoadAll<Sprite> ("img/item/item");
                     if (null == Array.Find<Sprite>(SpriteArray, (Sprite sprite) => sprite.name.Equals(matched_item)))
                     {
@@ -231,6 +230,7 @@ public class ItemScript : MonoBehaviour {
                     isUse = true;
                     ItemListBack.transform.FindChild(matched_item).GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 1f);
                     SelectItem(matched_item);
+                    MatchEnd.SetActive(true);
                     select_item_key = matched_item;
                     match_item_key = string.Empty;
                     GameData.GetInstance().SetItem = string.Empty;

@@ -134,7 +134,7 @@ public class RotateCamera : MonoBehaviour
 						return;
 					}
 
-					if (lastRotY > angles.eulerAngles.y) {
+					if (lastRotY < angles.eulerAngles.y) {
 						// isGhost is never cleared in this class, so at most one ghost spawns per
 						// component.
 						isGhost = true;	

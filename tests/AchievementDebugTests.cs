@@ -70,6 +70,11 @@ public class AchievementDebugTests : GameTest
         Assert.True(data.GetItem("item_penlight"));
         Assert.True(data.GetArchive("archive_nurse_memo"));
         Assert.False(data.GetItem("archive_nurse_memo"));
+
+        Run("tap Dbg/List", "tap " + Row("SCENE_STUDY_EXORCISM"), "wait 2");
+        Assert.True(data.GetEventFlg("FLG_STUDY_EXORCISM_INIT"));
+        Assert.Contains("Canvas/Header/ItemButton [header_item] (tap)", Screen());
+        Assert.DoesNotContain("[error]", Output);
     }
 
     [Fact]

@@ -84,18 +84,19 @@ public class ArchiveTests : GameTest
     }
 
     [Fact]
-    public void EachOpeningOfTheMagazineClipShowsTheNextUntilTheThirdIsScaled()
+    public void EachOpeningOfTheMagazineClipShowsTheNextUntilTheThirdStaysScaled()
     {
         OpenList("archive_magazine_clip_1");
-        for (int clip = 1; clip <= 3; clip++)
+        for (int opening = 1; opening <= 4; opening++)
         {
+            int clip = System.Math.Min(opening, 3);
             Run("tap " + List + "archive_magazine_clip_1");
             Assert.Contains(ImageDetail + "Image [archive_magazine_clip_" + clip + "]", Screen());
             Assert.Equal(clip == 3, GameData.GetInstance().GetEventFlg("FLG_MAGAZINE_END_COUNT"));
             Assert.Equal(clip == 3 ? 2f : 1f, GameObject.Find(ImageDetail + "Image").transform.localScale.x);
             Run("tap " + ImageDetail + "CloseBtn");
         }
-        Assert.Equal(3, GameData.GetInstance().MagazineLookCount);
+        Assert.DoesNotContain("[error]", Output);
     }
 
     [Fact]

@@ -89,6 +89,7 @@ public class EventTests : GameTest
         Assert.Null(Message);
         Run("tap " + G + "MAGATAMA_GARDEN", "tap " + G + "MAGATAMA_GARDEN");
         Assert.True(Data.GetAllMagatama() == 1 && Data.GetEventFlg("MAGATAMA_GARDEN"));
+        Assert.DoesNotContain("[error]", Output);
         Play("TEXT_NOWHERE");
         Assert.Contains("テキストメッセージ", Output);
     }
@@ -113,6 +114,7 @@ public class EventTests : GameTest
         Data.SetItem = "item_t";
         Assert.Equal("yes", Branch(Use, "item_t"));
         Assert.Equal("no", Branch(Img, ""));
+        Assert.Equal("no", Branch(Img, "note"));
         Play("T_SHOW", Note);
         Assert.Equal("yes", Branch(Img, ""));
         Assert.Equal("yes", Branch(Img, "note"));

@@ -63,7 +63,7 @@ public class ItemTests : GameTest
         Assert.DoesNotContain("ItemListBack/item_battery", screen);
         Assert.Contains(Pop + "ItemDetail/Name \"点いたペンライト\"", screen);
         Assert.Equal(0.5f, Shade("item_penlight_on"));
-        Assert.Equal("点いたペンライトができた", GameObject.Find("Canvas/ItemPop").transform.FindChild("MatchEnd/Text").GetComponent<Text>().text);
+        Assert.Contains(Pop + "MatchEnd/Text \"点いたペンライトができた\"", screen);
         Assert.Contains("[audio] oneshot 113", Output);
         Assert.Contains("Canvas/Message/Text \"カチッと明かりがついた\"", screen);
         Assert.Equal("", data.SetItem);

@@ -98,7 +98,7 @@ public class ViewSoundTests : GameTest
     }
 
     [Fact]
-    public void GhostOnlyWhenTurningFastInTheWC()
+    public void GhostOnlyWhenTurningFastInTheWCEitherWay()
     {
         Continue("SCENE_LOBBY_1");
         Turn(-40, 10);
@@ -111,6 +111,10 @@ public class ViewSoundTests : GameTest
         Assert.True(Has("GHOST_RIGHT") && Data.GetEventFlg("FLG_ROTATE_GHOST"));
         Run("wait 1.5");
         Assert.False(Has("GHOST_RIGHT"));
+        Restart();
+        Continue("SCENE_WC_1");
+        for (int i = 0; i < 10 && !Has("GHOST_LEFT"); i++) Run("drag 30", "wait 0.2");
+        Assert.True(Has("GHOST_LEFT"));
     }
 
     [Fact]
