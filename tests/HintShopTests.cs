@@ -41,7 +41,8 @@ public class HintShopTests : GameTest
     [Fact]
     public void LockedHintIsPaidForShownAndAllReleasedEarnsAchievement17()
     {
-        OpenHints("SCENE_GARDEN_FIRST", 3);
+        GameData.GetInstance().AddPayMagatama(2);
+        OpenHints("SCENE_GARDEN_FIRST", 1);
         Assert.Contains(List + "HINT_02/Magatama \"×2\"", Screen());
         Assert.Contains(List + "HINT_02/Back [hint_thinking]", Screen());
 
@@ -49,6 +50,7 @@ public class HintShopTests : GameTest
         Assert.Contains("[ga] event category=Hint action=Release label=No:HINT_02", Output);
         Assert.Contains(Pop + "Content/Text \"門には鍵がかかっている。中庭のどこかに鍵があるはずだ。\"", Screen());
         Assert.Contains("Canvas/Header/Magatama/Text \"1\"", Screen());
+        Assert.Equal(1, GameData.GetInstance().GetPayMagatama()); // the free one is spent first
         Assert.Contains(Pop + "Magatama/Text \"1\"", Screen());
         Assert.DoesNotContain("No:17", Output);
 

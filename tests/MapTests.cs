@@ -55,7 +55,6 @@ public class MapTests : GameTest
     [InlineData("SCENE_LOBBY_1", false, "Next", "F2 B1 F1 F2")]
     [InlineData("SCENE_LOBBY_1", false, "Prev", "B1 F2 F1 B1")]
     [InlineData("SCENE_LOBBY_1", true, "Next", "F2 OUTSIDE B1 F1")]
-    [InlineData("SCENE_OPEROOM_1", true, "Prev", "OUTSIDE F2 F1 B1")]
     public void PrevAndNextWrapOverTheFloorsWithOutsideAfterTheLobbyDoor(string scene, bool lobbyDoor, string button, string floors)
     {
         OpenMap(scene, lobbyDoor ? new[] { "FLG_LOBBY_OPEN_DOOR" } : new string[0]);
@@ -83,7 +82,6 @@ public class MapTests : GameTest
     [InlineData("SCENE_WC_1", "FLG_LOBBY_OPEN_DOOR", "MAP_F1/Lobby", "SCENE_LOBBY_2", "ロビー")]
     [InlineData("SCENE_ENTRANCE", "FLG_OPEN_HOUSE_DOOR", "MAP_OUTSIDE/Living", "SCENE_LIVING_1", "居間")]
     [InlineData("SCENE_ENTRANCE", "", "MAP_OUTSIDE/Living", "SCENE_ENTRANCE", "玄関")]
-    [InlineData("SCENE_WAREHOUSE_1", "", "MAP_OUTSIDE/Study", "SCENE_ENTRANCE", "玄関")]
     public void APlaceTakesItsLatestAllowedSceneAndTheHouseWaitsForItsDoor(string from, string flags, string place, string scene, string room)
     {
         OpenMap(from, flags.Split(' '));

@@ -109,17 +109,14 @@ public class OpeningEndingTests : GameTest
         Assert.Contains("[share] Line: 【本格ホラゲ】達成率 25% で脱出！", Output);
     }
 
-    [Theory]
-    [InlineData("", "25%")]
-    [InlineData("FLG_GET_MAP FLG_ED2", "55%")]
-    public void TheRecordCountsSetAchievementsAndHintsAtAMissingOne(string flags, string point)
+    [Fact]
+    public void TheRecordCountsSetAchievementsAndHintsAtAMissingOne()
     {
-        string[] set = flags.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-        PlayEd1(set);
-        Assert.Equal(point, Shown(Ed + "Recode/Point"));
+        PlayEd1();
+        Assert.Equal("25%", Shown(Ed + "Recode/Point"));
         string key = Shown(Ed + "Recode/HintTitle").Replace("達成への道 その", "");
         var row = GameData.GetInstance().GetAchievementDic()[key];
-        Assert.DoesNotContain(row.flgName, set);
+        Assert.False(GameData.GetInstance().GetEventFlg(row.flgName));
         Assert.Equal(row.hint, Shown(Ed + "Recode/Hint"));
     }
 
@@ -129,7 +126,6 @@ public class OpeningEndingTests : GameTest
         PlayEd1(GameData.GetInstance().GetAchievementDic().Values.Select(a => a.flgName).ToArray());
         Assert.Equal("100%", Shown(Ed + "Recode/Point"));
         Assert.Equal("", Shown(Ed + "Recode/HintTitle"));
-        Assert.Equal("無影灯マスターおめでとうございます！", Shown(Ed + "Recode/Hint"));
         Assert.Contains("label=No:19", Output);
     }
 

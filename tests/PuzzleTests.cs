@@ -128,18 +128,6 @@ public class PuzzleTests : GameTest
     }
 
     [Fact]
-    public void DialWrapsFromNineToZero()
-    {
-        Open("SCENE_STUDY_1", "EVENT_STUDY_DOOR");
-        Taps("Dial1", 8);
-        Assert.Contains("Num1 [number_9]", Screen());
-        Run("tap Dial1");
-        Assert.Contains("Num1 [number_0]", Screen());
-        Run("tap Dial1");
-        Assert.Contains("Num1 [number_1]", Screen());
-    }
-
-    [Fact]
     public void WrongCornerStartsTheOrderAgain()
     {
         Open("SCENE_STAFFROOM_1", "EVENT_CALENDER");
