@@ -159,6 +159,7 @@ namespace UnityEngine
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) shown += " \"" + text.text.Replace("\n", "\\n") + "\"";
                 var image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) shown += " [" + image.sprite.name + "]";
+                shown += View(go);
                 bool tap = Tappable(go) != null;
                 if (shown.Length > 0 || tap) lines.Add(PathOf(go) + shown + (tap ? " (tap)" : ""));
                 // OnGUI runs as at a repaint; each label it lays out shows as a line of its object.
@@ -172,6 +173,28 @@ namespace UnityEngine
             }
             return lines;
         }
+
+        /// <summary>What the 360° view shows of the object: for the main camera its heading, pitch and field of
+        /// view; for an enabled renderer with a texture its texture, and while a second material over it still
+        /// shows (a fade), that one with its alpha.</summary>
+        static string View(GameObject go)
+        {
+            string shown = "";
+            var cam = go.GetComponent<Camera>();
+            if (cam != null && cam == Camera.main)
+            {
+                Vector3 e = go.transform.eulerAngles;
+                shown += " heading " + Num(e.y) + " pitch " + Num(e.x > 180f ? e.x - 360f : e.x) + " fov " + Num(cam.fieldOfView);
+            }
+            var r = go.GetComponent<Renderer>();
+            Material[] m = r != null && r.enabled ? r.m_Materials : new Material[0];
+            if (m.Length > 0 && m[0] != null && m[0].mainTexture != null) shown += " [" + m[0].mainTexture.name + "]";
+            if (m.Length > 1 && m[1] != null && m[1].mainTexture != null && m[1].color.a >= 0.005f)
+                shown += " fading in under [" + m[1].mainTexture.name + "] alpha " + Num(m[1].color.a, "0.##");
+            return shown;
+        }
+
+        static string Num(float v, string format = "0.#") { return v.ToString(format, CultureInfo.InvariantCulture); }
 
         static bool HasGraphic(GameObject go)
         {

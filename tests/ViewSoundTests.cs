@@ -18,8 +18,9 @@ public class ViewSoundTests : GameTest
     public void DragTurnsTheViewWithMomentum()
     {
         Continue("SCENE_LOBBY_1");
+        Assert.Contains("CameraObject/Main Camera heading 0 pitch 0 fov 60 (tap)", Screen());
         Run("drag 40");
-        Assert.Equal(10f, Cam.eulerAngles.y, 2);
+        Assert.Contains("CameraObject/Main Camera heading 10 pitch 0 fov 60 (tap)", Screen());
         Run("wait 2");
         Assert.InRange(Cam.eulerAngles.y, 90f, 101f);
         Run("tap CameraObject/Main Camera");
@@ -54,10 +55,10 @@ public class ViewSoundTests : GameTest
         Continue("SCENE_LOBBY_1");
         Assert.Equal("05_1", Tex("05"));
         Run("tap View/Lobby1(Clone)/EVENT_LOBBY_LIGHT");
-        Assert.Equal(new[] { "05_2", "05_1" }, new[] { Tex("05"), Poly("05")[1].mainTexture.name });
+        Assert.Contains("View/Sphere/polygon_05 [05_2] fading in under [05_1] alpha 0.9\n", Screen());
         Assert.InRange(Poly("13")[1].color.a, 0.5f, 0.95f);
         Run("wait 2");
-        Assert.Equal(0f, Poly("05")[1].color.a, 2);
+        Assert.Contains("View/Sphere/polygon_05 [05_2]\n", Screen());
         Run("wait 2", "tap View/Lobby1(Clone)/EVENT_LOBBY_LIGHT");
         Assert.Contains("Canvas/Message/Text \"明かりはもう点いている\"", Screen());
 

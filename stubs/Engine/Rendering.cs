@@ -234,7 +234,7 @@ namespace UnityEngine
         // Kept apart from the renderer's fields so that a copy made by Instantiate starts unseen.
         static readonly HashSet<Renderer> seen = new HashSet<Renderer>(ReferenceEqualityComparer.Instance);
 
-        Material[] m_Materials;
+        internal Material[] m_Materials;
 
         public Renderer()
         {
