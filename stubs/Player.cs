@@ -196,15 +196,34 @@ namespace UnityEngine
 
         static string Num(float v, string format = "0.#") { return v.ToString(format, CultureInfo.InvariantCulture); }
 
+        /// <summary>Whether a later graphic covers the object, as the engine's UI raycast finds the topmost: an
+        /// active, enabled, raycast-target Graphic after the object and its children in the hierarchy walk (drawn
+        /// later) whose rect holds the object. The stand-in lays out nothing: a Graphic stretched over its parent
+        /// (anchorMin (0, 0), anchorMax (1, 1)) fills the parent's rect, and so on up; one on a root Canvas, or filling
+        /// one, is full-screen and covers all before it; any other holds only what lies under the part it fills.</summary>
+        static bool Covered(GameObject go)
+        {
+            return Engine.AllSceneObjects().SkipWhile(o => o != go).Skip(1).Any(o => !o.transform.IsChildOf(go.transform) && Covers(o, go));
+        }
+
+        static bool Covers(GameObject over, GameObject go)
+        {
+            var g = over.GetComponent<Graphic>();
+            if (!over.activeInHierarchy || g == null || !g.enabled || !g.raycastTarget) return false;
+            var area = (RectTransform)over.transform;
+            while (area.parent != null && area.anchorMin == Vector2.zero && area.anchorMax == Vector2.one) area = (RectTransform)area.parent;
+            return (area.parent == null && area.GetComponent<Canvas>() != null) || go.transform.IsChildOf(area);
+        }
+
         static bool HasGraphic(GameObject go)
         {
             return go.GetComponentsInChildren<Graphic>().Any(g => g.enabled);
         }
 
-        /// <summary>What a touch on the object would reach: its Button, Toggle or TapGesture.</summary>
+        /// <summary>What a touch on the object would reach: its Button, Toggle or TapGesture, unless covered.</summary>
         static Component Tappable(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return null;
+            if (go == null || !go.activeInHierarchy || Covered(go)) return null;
             var b = go.GetComponent<Button>();
             if (b != null && b.enabled && b.interactable && HasGraphic(go)) return b;
             var t = go.GetComponent<Toggle>();

@@ -20,7 +20,7 @@ public class AchievementDebugTests : GameTest
         Run("wait 5", "tap TitleMain/Achievement");
         Assert.Equal(2, Regex.Matches(Output, @"\[gp\] connect").Count);
         Assert.Contains("[gp] show achievements", Output);
-        Run("tap Dbg/List", "tap Dbg/Scroll/Reset");
+        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap Dbg/Scroll/Reset");
         Assert.Contains("[gp] reset all achievements", Output);
 
         Run("tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
@@ -49,8 +49,8 @@ public class AchievementDebugTests : GameTest
         data.SetEventFlg("FLG_GARDEN_LANTERN");
         data.SetItemGet("item_battery");
         data.SetItem = "item_battery";
-        Start();
-        Run("wait 5", "tap Dbg/List");
+        Continue("SCENE_GARDEN_FIRST");
+        Run("tap Dbg/List");
         var rows = Screen().Split('\n').Where(l => l.StartsWith(List + "/Text")).ToList();
         Assert.Equal(data.GetSceneDic().Values.Select(p => List + "/Text \"" + p.scene_content + "\""), rows);
         Assert.Contains("Dbg/Scroll \"skill name: ", Screen());
@@ -75,8 +75,8 @@ public class AchievementDebugTests : GameTest
     [Fact]
     public void PlayTimeGainsAMinuteEverySixtySecondsOfPlay()
     {
-        Start();
-        Run("wait 5", "tap Dbg/List", "tap " + Row("SCENE_GARDEN_FIRST"), "wait 2");
+        Continue("SCENE_GARDEN_FIRST");
+        Run("tap Dbg/List", "tap " + Row("SCENE_GARDEN_FIRST"), "wait 2");
         Assert.Equal(0, GameData.GetInstance().PlayTime);
         Run("wait 57");
         Assert.Equal(0, GameData.GetInstance().PlayTime);

@@ -25,6 +25,9 @@ public class HintShopTests : GameTest
         Run("tap Canvas/Header/HintButton", "wait 1");
     }
 
+    /// <summary>The shop under the hint list, through a locked hint and too few magatama.</summary>
+    void OpenShop() { Run("tap " + List + "HINT_02", "tap " + Pop + "MagatamaPop/Shop/Go"); }
+
     string[] Hints() { return GameObject.Find(List.TrimEnd('/')).transform.Cast<Transform>().Select(t => t.name).ToArray(); }
 
     /// <summary>The server stand-in on a free port, where Client will look for it.</summary>
@@ -99,7 +102,9 @@ public class HintShopTests : GameTest
         OpenHints("SCENE_GARDEN_FIRST");
         Assert.Contains(Row + "1/Price \"¥ 120\"", Screen());
         Assert.Contains(Row + "5/Price \"¥ 600\"", Screen());
+        Assert.DoesNotContain(Row + "1 \"勾玉×5\" (tap)", Screen());
 
+        OpenShop();
         Run("tap " + Row + "1");
         string id = PlayerPrefs.GetString("user_id");
         Assert.Matches("^[0-9]+$", id);
@@ -120,16 +125,19 @@ public class HintShopTests : GameTest
         using var server = StartServer();
         OpenHints("SCENE_GARDEN_FIRST");
         AndroidInAppPurchaseManager.TestPaid = true;
-        Run("tap " + Row + "2", "tap " + Row + "2", "wait 1");
+        OpenShop();
+        Run("tap " + Row + "6", "tap " + Row + "6", "wait 1");
+        Assert.False(GameData.GetInstance().IsPurchaseAds);
+        Assert.Contains("[ad] banner hide 0", Output);
+        Assert.Equal(0, GameData.GetInstance().GetPayMagatama());
+
+        Run("tap Canvas/Header/HintButton", "wait 1");
+        OpenShop();
+        Run("tap " + Row + "2", "wait 1");
         Assert.Contains("[billing] purchase mueitou2_magatama_11: PAID", Output);
         Assert.Equal(11, GameData.GetInstance().GetPayMagatama());
         Assert.Null(GameObject.Find("Canvas/HintPop"));
         Assert.Contains("Canvas/Header/Magatama/Text \"11\"", Screen());
-
-        Run("tap Canvas/Header/HintButton", "wait 1", "tap " + Row + "6", "wait 1");
-        Assert.False(GameData.GetInstance().IsPurchaseAds);
-        Assert.Contains("[ad] banner hide 0", Output);
-        Assert.Equal(11, GameData.GetInstance().GetPayMagatama());
 
         Clear();
         Restart();

@@ -32,6 +32,18 @@ public class LaunchTests : GameTest
     }
 
     [Fact]
+    public void AttentionAndTheTitleCoverTheOpeningBehindThem()
+    {
+        Start();
+        Run("tap FullImgCanvas/OP(Clone)/MessgaeNext", "wait 5");
+        Assert.Contains("the touch on FullImgCanvas/OP(Clone)/MessgaeNext reaches nothing", Output);
+        Assert.DoesNotContain(Screen().Split('\n'), l => l.StartsWith("FullImgCanvas/OP(Clone)/") && l.EndsWith(" (tap)"));
+        Run("tap FullImgCanvas/OP(Clone)/Skip");
+        Assert.Contains("the touch on FullImgCanvas/OP(Clone)/Skip reaches nothing", Output);
+        Assert.Contains("TitleMain/Start \"つづきから\" (tap)", Screen());
+    }
+
+    [Fact]
     public void TapThatReachesNothingSaysSo()
     {
         Start();

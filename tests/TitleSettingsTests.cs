@@ -13,7 +13,7 @@ public class TitleSettingsTests : GameTest
     {
         Title();
         int row = GameData.GetInstance().GetSceneDic().Keys.ToList().IndexOf("SCENE_WAREHOUSE_2") + 1;
-        Run("tap Dbg/List", "tap Dbg/Scroll/Content/DbgListBtn(Clone)[" + row + "]", "wait 2", "tap Canvas/Message", "wait 1");
+        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap Dbg/Scroll/Content/DbgListBtn(Clone)[" + row + "]", "wait 2", "tap Canvas/Message", "wait 1");
     }
 
     [Fact]
