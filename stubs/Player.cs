@@ -159,6 +159,7 @@ namespace UnityEngine
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) shown += " \"" + text.text.Replace("\n", "\\n") + "\"";
                 var image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) shown += " [" + image.sprite.name + "]";
+                shown += View(go);
                 bool tap = Tappable(go) != null;
                 if (shown.Length > 0 || tap) lines.Add(PathOf(go) + shown + (tap ? " (tap)" : ""));
                 // OnGUI runs as at a repaint; each label it lays out shows as a line of its object.
@@ -173,15 +174,56 @@ namespace UnityEngine
             return lines;
         }
 
+        /// <summary>What the 360° view shows of the object: for the main camera its heading, pitch and field of
+        /// view; for an enabled renderer with a texture its texture, and while a second material over it still
+        /// shows (a fade), that one with its alpha.</summary>
+        static string View(GameObject go)
+        {
+            string shown = "";
+            var cam = go.GetComponent<Camera>();
+            if (cam != null && cam == Camera.main)
+            {
+                Vector3 e = go.transform.eulerAngles;
+                shown += " heading " + Num(e.y) + " pitch " + Num(e.x > 180f ? e.x - 360f : e.x) + " fov " + Num(cam.fieldOfView);
+            }
+            var r = go.GetComponent<Renderer>();
+            Material[] m = r != null && r.enabled ? r.m_Materials : new Material[0];
+            if (m.Length > 0 && m[0] != null && m[0].mainTexture != null) shown += " [" + m[0].mainTexture.name + "]";
+            if (m.Length > 1 && m[1] != null && m[1].mainTexture != null && m[1].color.a >= 0.005f)
+                shown += " fading in under [" + m[1].mainTexture.name + "] alpha " + Num(m[1].color.a, "0.##");
+            return shown;
+        }
+
+        static string Num(float v, string format = "0.#") { return v.ToString(format, CultureInfo.InvariantCulture); }
+
+        /// <summary>Whether a later graphic covers the object, as the engine's UI raycast finds the topmost: an
+        /// active, enabled, raycast-target Graphic after the object and its children in the hierarchy walk (drawn
+        /// later) whose rect holds the object. The stand-in lays out nothing: a Graphic stretched over its parent
+        /// (anchorMin (0, 0), anchorMax (1, 1)) fills the parent's rect, and so on up; one on a root Canvas, or filling
+        /// one, is full-screen and covers all before it; any other holds only what lies under the part it fills.</summary>
+        static bool Covered(GameObject go)
+        {
+            return Engine.AllSceneObjects().SkipWhile(o => o != go).Skip(1).Any(o => !o.transform.IsChildOf(go.transform) && Covers(o, go));
+        }
+
+        static bool Covers(GameObject over, GameObject go)
+        {
+            var g = over.GetComponent<Graphic>();
+            if (!over.activeInHierarchy || g == null || !g.enabled || !g.raycastTarget) return false;
+            var area = (RectTransform)over.transform;
+            while (area.parent != null && area.anchorMin == Vector2.zero && area.anchorMax == Vector2.one) area = (RectTransform)area.parent;
+            return (area.parent == null && area.GetComponent<Canvas>() != null) || go.transform.IsChildOf(area);
+        }
+
         static bool HasGraphic(GameObject go)
         {
             return go.GetComponentsInChildren<Graphic>().Any(g => g.enabled);
         }
 
-        /// <summary>What a touch on the object would reach: its Button, Toggle or TapGesture.</summary>
+        /// <summary>What a touch on the object would reach: its Button, Toggle or TapGesture, unless covered.</summary>
         static Component Tappable(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return null;
+            if (go == null || !go.activeInHierarchy || Covered(go)) return null;
             var b = go.GetComponent<Button>();
             if (b != null && b.enabled && b.interactable && HasGraphic(go)) return b;
             var t = go.GetComponent<Toggle>();
