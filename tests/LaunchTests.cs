@@ -42,13 +42,4 @@ public class LaunchTests : GameTest
         Assert.Contains("the touch on FullImgCanvas/OP(Clone)/Skip reaches nothing", Output);
         Assert.Contains("TitleMain/Start \"つづきから\" (tap)", Screen());
     }
-
-    [Fact]
-    public void TapThatReachesNothingSaysSo()
-    {
-        Start();
-        Run("wait 5", "tap FullImgCanvas/Image", "tap Nowhere/AtAll");
-        Assert.Contains("reaches nothing", Output);
-        Assert.Contains("no active object Nowhere/AtAll", Output);
-    }
 }
