@@ -331,8 +331,13 @@ public class GameData {
 		SetDicFlg(save.event_flg_data, flg_name, false);
 	}
 
+	// アチーブメントのフラグ(AchievementData の flgName)は残す
 	public void InitFlgData() {
-		save.event_flg_data.Clear();
+		foreach (string flg in new List<string>(save.event_flg_data.Keys)) {
+			if (!achievement_data.list.Exists(p => p.flgName == flg)) {
+				save.event_flg_data.Remove(flg);
+			}
+		}
 		Save();
 	}
 
@@ -686,7 +691,7 @@ public class GameData {
 	/// </summary>
 	public void AllInit() {
 		save.scene = START_SCENE;
-		save.event_flg_data.Clear();
+		InitFlgData();
 		save.has_item_data.Clear();
 		save.set_item = string.Empty;
 		save.has_archive_data.Clear();

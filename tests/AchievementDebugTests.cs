@@ -5,13 +5,7 @@ using Xunit;
 
 public class AchievementDebugTests : GameTest
 {
-    const string List = "Dbg/Scroll/Content/DbgListBtn(Clone)", Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
-
-    /// <summary>The debug list's row of that scene (SceneData order).</summary>
-    static string Row(string scene)
-    {
-        return List + "[" + (GameData.GetInstance().GetSceneDic().Keys.ToList().IndexOf(scene) + 1) + "]";
-    }
+    const string Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
 
     [Fact]
     public void GooglePlayStaysDisconnected_AnalyticsHitsAndArchiveChecks()

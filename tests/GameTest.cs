@@ -72,6 +72,14 @@ public abstract class GameTest : IDisposable
         Run("wait 5", "tap TitleMain/Start", "wait 2");
     }
 
+    protected const string List = "Dbg/Scroll/Content/DbgListBtn(Clone)";
+
+    /// <summary>The debug list's row of that scene (SceneData order).</summary>
+    protected static string Row(string scene)
+    {
+        return List + "[" + (Data.GetSceneDic().Keys.ToList().IndexOf(scene) + 1) + "]";
+    }
+
     protected void Start(string scene = "Game") { Player.Start(scene); }
     protected void Run(params string[] commands) { foreach (var c in commands) Player.Command(c); }
     protected string Output { get { return Out.ToString(); } }

@@ -59,10 +59,10 @@ public class OpeningEndingTests : GameTest
     }
 
     [Fact]
-    public void TheGardenGateLoadsEnding1WhoseRecordTopReturnsToTheTitleWithProgressReset()
+    public void TheGardenGateLoadsEnding1WhoseTopResetsProgressButNotTheRecordOfTheNextPlaysEnding()
     {
-        Continue("SCENE_GARDEN_FIRST", 0, "FLG_GET_MAP");
-        Run("tap View/Garden(Clone)/EVENT_EXIT_GATE", "wait 1");
+        Continue("SCENE_GARDEN_FIRST");
+        Run("tap View/Garden(Clone)/EVENT_GET_MAP", "wait 1", "tap Canvas/Message", "wait 1", "tap View/Garden(Clone)/EVENT_EXIT_GATE", "wait 1");
         Assert.Equal("SCENE_ED_1", GameData.GetInstance().SceneString);
         Assert.False(GameData.GetInstance().CanTouchFlg);
         Run("tap " + Ed + "MessgaeNext", "wait 3");
@@ -78,6 +78,9 @@ public class OpeningEndingTests : GameTest
         Assert.Equal("SCENE_OP", GameData.GetInstance().SceneString);
         Assert.False(GameData.GetInstance().GetEventFlg("FLG_GET_MAP"));
         Assert.Equal(1, GameData.GetInstance().ClearCount);
+
+        Run("tap Dbg/List", "tap " + Row("SCENE_ED_4"), "wait 2", "tap " + Ed + "MessgaeNext", "tap " + Ed + "MessgaeNext", "wait 1");
+        Assert.Equal("70%", Shown(Ed + "Recode/Point"));
     }
 
     [Fact]
@@ -111,7 +114,7 @@ public class OpeningEndingTests : GameTest
 
     [Theory]
     [InlineData("", "25%")]
-    [InlineData("FLG_GET_MAP FLG_ED2", "55%")]
+    [InlineData("FLG_ACHIEVEMENT_MAP FLG_ED2", "55%")]
     public void TheRecordCountsSetAchievementsAndHintsAtAMissingOne(string flags, string point)
     {
         string[] set = flags.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
