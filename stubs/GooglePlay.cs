@@ -1,7 +1,8 @@
 // Stand-in for the Google Play services, billing and native dialog plug-in (and the iOS store types
-// the scripts name): sign-in stays disconnected and prints [gp]; the store reads its products and
-// prices from the plug-in's settings (store_catalogue.json) and answers every purchase unpaid,
-// printing [billing]. Callbacks arrive on a later frame, never inside the call.
+// the scripts name): sign-in connects when the game asks, achievements unlock, show and reset, each
+// printing [gp]; the store reads its products and prices from the plug-in's settings
+// (store_catalogue.json) and answers every purchase unpaid, printing [billing]. Callbacks arrive on a
+// later frame, never inside the call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,7 +56,6 @@ public enum GPConnectionState
 public enum GP_ConnectionResultCode
 {
     SUCCESS = 0,
-    SERVICE_MISSING = 1,
 }
 
 public class GooglePlayConnectionResult
@@ -90,8 +90,8 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
     public static event Action ActionPlayerDisconnected;
     public static event Action<GooglePlayConnectionResult> ActionConnectionResultReceived;
 
-    // There are no Google Play services here: the state never leaves disconnected.
-    public static GPConnectionState State { get { return GPConnectionState.STATE_DISCONNECTED; } }
+    // Disconnected until the game asks to connect; then connected for the rest of the run.
+    public static GPConnectionState State { get; private set; } = GPConnectionState.STATE_DISCONNECTED;
 
     public static bool CheckState()
     {
@@ -108,11 +108,11 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
         Player.Print("gp", accountName == null ? "connect" : "connect " + accountName);
         Player.Schedule(0f, () =>
         {
+            State = GPConnectionState.STATE_CONNECTED;
             Action<GooglePlayConnectionResult> handler = ActionConnectionResultReceived;
-            if (handler != null)
-            {
-                handler(new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SERVICE_MISSING });
-            }
+            if (handler != null) handler(new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SUCCESS });
+            Action connected = ActionPlayerConnected;
+            if (connected != null) connected();
         });
     }
 }
@@ -126,6 +126,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
     public List<string> deviceGoogleAccountList = new List<string>();
     public string loadedAuthToken = string.Empty;
+    // What was unlocked in this run: what LoadAchievements answers.
     public List<GPAchievement> Achievements = new List<GPAchievement>();
 
     public void RetrieveDeviceGoogleAccounts()
@@ -170,7 +171,16 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
     public void UnlockAchievementById(string achievementId)
     {
-        Player.Print("gp", "unlock achievement " + achievementId);
+        Player.Print("gp", "unlock " + achievementId);
+        if (GetAchievement(achievementId) == null)
+        {
+            Achievements.Add(new GPAchievement { Id = achievementId, State = "UNLOCKED" });
+        }
+        Player.Schedule(0f, () =>
+        {
+            Action<GP_AchievementResult> handler = ActionAchievementUpdated;
+            if (handler != null) handler(new GP_AchievementResult());
+        });
     }
 
     public void IncrementAchievementById(string achievementId, int numsteps)

@@ -8,11 +8,12 @@ public class AchievementDebugTests : GameTest
     const string Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
 
     [Fact]
-    public void GooglePlayStaysDisconnected_AnalyticsHitsAndArchiveChecks()
+    public void GooglePlayConnectsAtLaunchAndUnlocks_AnalyticsHitsAndArchiveChecks()
     {
         Start();
         Run("wait 5", "tap TitleMain/Achievement");
-        Assert.Equal(2, Regex.Matches(Output, @"\[gp\] connect").Count);
+        Assert.Contains("[log] Connected!", Output);
+        Assert.Single(Regex.Matches(Output, @"\[gp\] connect"));
         Assert.Contains("[gp] show achievements", Output);
         Run("tap Dbg/List", "tap Dbg/Scroll/Reset");
         Assert.Contains("[gp] reset all achievements", Output);
@@ -23,7 +24,7 @@ public class AchievementDebugTests : GameTest
             "tap FullImgCanvas/PREFAB_WAREHOUSE_NOISE/Off", "wait 2", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 1");
         Assert.True(GameData.GetInstance().GetEventFlg("FLG_ACHIEVEMENT_RADIO"));
         Assert.Contains("[ga] event category=GameCenterAchievement action=Unlocked label=No:2 value=1", Output);
-        Assert.DoesNotContain("[gp] unlock", Output);
+        Assert.Contains("[gp] unlock " + GameData.GetInstance().GetAndroidAchievementID("2") + "\n", Output);
         Run("tap Canvas/Header/Ads");
         Assert.Contains("[ga] event category=MovieAds action=PlayAds label=Header Ads value=1", Output);
 
