@@ -1,35 +1,25 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class AchievementDebugTests : GameTest
 {
-    const string List = "Dbg/Scroll/Content/DbgListBtn(Clone)", Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
-
-    /// <summary>The debug list's row of that scene (SceneData order).</summary>
-    static string Row(string scene)
-    {
-        return List + "[" + (GameData.GetInstance().GetSceneDic().Keys.ToList().IndexOf(scene) + 1) + "]";
-    }
+    const string Warehouse = "FullImgCanvas/WareHouse2(Clone)/";
 
     [Fact]
-    public void GooglePlayStaysDisconnected_AnalyticsHitsAndArchiveChecks()
+    public void AchievementsReachGooglePlay_AnalyticsHitsAndArchiveChecks()
     {
         Start();
         Run("wait 5", "tap TitleMain/Achievement");
-        Assert.Equal(2, Regex.Matches(Output, @"\[gp\] connect").Count);
+        Assert.Contains("[log] Connected!", Output);
         Assert.Contains("[gp] show achievements", Output);
-        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap Dbg/Scroll/Reset");
-        Assert.Contains("[gp] reset all achievements", Output);
-
-        Run("tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
+        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
         Assert.Contains("[ga] screen WareHouse", Output);
         Run("tap Canvas/Message", "wait 1", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 2",
             "tap FullImgCanvas/PREFAB_WAREHOUSE_NOISE/Off", "wait 2", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 1");
         Assert.True(GameData.GetInstance().GetEventFlg("FLG_ACHIEVEMENT_RADIO"));
         Assert.Contains("[ga] event category=GameCenterAchievement action=Unlocked label=No:2 value=1", Output);
-        Assert.DoesNotContain("[gp] unlock", Output);
+        Assert.Contains("[gp] unlock " + GameData.GetInstance().GetAndroidAchievementID("2") + "\n", Output);
         Run("tap Canvas/Header/Ads");
         Assert.Contains("[ga] event category=MovieAds action=PlayAds label=Header Ads value=1", Output);
 
