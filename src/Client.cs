@@ -2,9 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net.Http;
 using System.Text;
 using LitJson;
+using UniRx;
 
 /*
 * Class: Client
@@ -28,8 +28,8 @@ using LitJson;
 *   受け付けない要求には {"status":"ERROR","message":"..."} を返す
 *
 * コールバックには返信を IDictionary で渡す(値はすべて文字列: "magatama" も "5" のように)
-* 通信できなかったときは {"status":"ERROR","message":"..."} を渡す
-* 通信は非同期で行い、コールバックはメインループ(Player.Schedule)で呼ぶ(次のフレームは返信を待つ: Player.Await)
+* 通信できなかったとき・エラーの返信のときは {"status":"ERROR","message":"..."} を渡す
+* 通信は UniRx の ObservableWWW で行い、コールバックはメインループで呼ぶ
 */
 public class Client {
 
@@ -46,7 +46,6 @@ public class Client {
 
 	private static Client instance;
 
-	private HttpClient http_client;
 	private string server_url;
 
 	public static Client GetInstance() {
@@ -62,8 +61,6 @@ public class Client {
 			url = DEFAULT_SERVER_URL;
 		}
 		server_url = url.TrimEnd('/');
-		http_client = new HttpClient();
-		http_client.Timeout = TimeSpan.FromSeconds(10);
 	}
 
 	// ---------------------------------------------
@@ -123,81 +120,21 @@ public class Client {
 	// ---------------------------------------------
 
 	private void Post(string path, Dictionary<string, object> body, ResponseCallback callback) {
-		string url = server_url + path;
-		string json = JsonMapper.ToJson(body);
-		StringContent content = new StringContent(json, Encoding.UTF8, "application/json");
-
-		System.Threading.Tasks.Task<HttpResponseMessage> request;
-		try {
-			request = http_client.PostAsync(url, content);
-		} catch (Exception e) {
-			CallBack(callback, ErrorDictionary(e.Message));
-			return;
-		}
-
-		Player.Await(request.ContinueWith(task => {
-			IDictionary answer;
-			try {
-				HttpResponseMessage message = task.Result;
-				string text = message.Content.ReadAsStringAsync().Result;
-				if (message.IsSuccessStatusCode) {
-					answer = ToDictionary(text);
-				} else {
-					answer = ToDictionary(text, ((int)message.StatusCode).ToString());
-				}
-			} catch (Exception e) {
-				Exception inner = (e is AggregateException && null != e.InnerException) ? e.InnerException : e;
-				answer = ErrorDictionary(inner.Message);
-			}
-			CallBack(callback, answer);
-		}));
-	}
-
-	/// <summary>
-	/// コールバックはメインループで呼ぶ
-	/// </summary>
-	private static void CallBack(ResponseCallback callback, IDictionary answer) {
-		Player.Schedule(0, () => {
-			if (null != callback) {
-				callback(answer);
-			}
-		});
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers.Add("Content-Type", "application/json");
+		byte[] data = Encoding.UTF8.GetBytes(JsonMapper.ToJson(body));
+		ObservableWWW.Post(server_url + path, data, headers)
+			.Subscribe(text => callback(ToDictionary(text)), error => callback(ErrorDictionary(error.Message)));
 	}
 
 	/// <summary>
 	/// 返信の JSON を文字列の値の辞書にする
 	/// </summary>
-	private static IDictionary ToDictionary(string text, string error_code = null) {
-		JsonData data;
-		try {
-			data = JsonMapper.ToObject(text);
-		} catch (Exception) {
-			return ErrorDictionary((null == error_code ? string.Empty : error_code + " ") + text);
-		}
-		if (!data.IsObject) {
-			return ErrorDictionary((null == error_code ? string.Empty : error_code + " ") + text);
-		}
-
+	private static IDictionary ToDictionary(string text) {
+		JsonData data = JsonMapper.ToObject(text);
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		foreach (string key in data.Keys) {
-			JsonData value = data[key];
-			if (null == value) {
-				dic[key] = null;
-			} else if (value.IsString) {
-				dic[key] = (string)value;
-			} else if (value.IsObject || value.IsArray) {
-				dic[key] = value.ToJson();
-			} else {
-				dic[key] = value.ToString();
-			}
-		}
-		if (null != error_code) {
-			dic["status"] = STATUS_ERROR;
-			if (!dic.ContainsKey("message")) {
-				dic["message"] = error_code;
-			}
-		} else if (!dic.ContainsKey("status")) {
-			dic["status"] = STATUS_ERROR;
+			dic[key] = data[key].ToString();
 		}
 		return dic;
 	}

@@ -19,7 +19,7 @@ public class GFGrid : MonoBehaviour
     public Vector3 spacing = Vector3.one;
     public Vector3 size = new Vector3(5, 5, 5);
 
-    public virtual Vector3 WorldToGrid(Vector3 worldPoint)
+    public Vector3 WorldToGrid(Vector3 worldPoint)
     {
         Vector3 local = Quaternion.Inverse(transform.rotation) * (worldPoint - transform.position);
         return new Vector3(local.x / spacing.x, local.y / spacing.y, local.z / spacing.z);
@@ -31,16 +31,9 @@ public class GFGrid : MonoBehaviour
         return transform.position + transform.rotation * local;
     }
 
-    // The grid vertex nearest to a world point.
-    public Vector3 NearestVertexW(Vector3 worldPoint)
-    {
-        Vector3 g = WorldToGrid(worldPoint);
-        return GridToWorld(new Vector3(Mathf.Round(g.x), Mathf.Round(g.y), Mathf.Round(g.z)));
-    }
-
     // Aligns a point for an object of the given size: along an axis where the object spans an even
     // number of cells it sits on a grid line, where odd, in the middle of a cell.
-    public virtual Vector3 AlignVector3(Vector3 pos, Vector3 scale)
+    public Vector3 AlignVector3(Vector3 pos, Vector3 scale)
     {
         Vector3 g = WorldToGrid(pos);
         return GridToWorld(new Vector3(
@@ -91,21 +84,6 @@ public class GFPolarGrid : GFGrid
         return new[] { 1, 2, 0 };
     }
 
-    public override Vector3 WorldToGrid(Vector3 worldPoint)
-    {
-        Vector3 local = Quaternion.Inverse(transform.rotation) * (worldPoint - transform.position);
-        int[] l = LocalAxes();
-        float a = local[l[0]], b = local[l[1]];
-        float angle = Mathf.Atan2(b, a) * Mathf.Rad2Deg;
-        if (angle < 0f) angle += 360f;
-        int[] g = GridAxes();
-        Vector3 grid = Vector3.zero;
-        grid[g[0]] = Mathf.Sqrt(a * a + b * b) / radius;
-        grid[g[1]] = angle / (360f / sectors);
-        grid[g[2]] = local[l[2]];
-        return grid;
-    }
-
     public override Vector3 GridToWorld(Vector3 gridPoint)
     {
         int[] g = GridAxes();
@@ -117,11 +95,5 @@ public class GFPolarGrid : GFGrid
         local[l[1]] = r * Mathf.Sin(angle);
         local[l[2]] = gridPoint[g[2]];
         return transform.position + transform.rotation * local;
-    }
-
-    // On a polar grid a point aligns to the nearest vertex.
-    public override Vector3 AlignVector3(Vector3 pos, Vector3 scale)
-    {
-        return NearestVertexW(pos);
     }
 }

@@ -13,11 +13,10 @@ namespace UnityEngine
 {
     public static class Player
     {
-        class Timer { public float due; public int frame; public Action action; public MonoBehaviour owner; public string name; }
+        class Timer { public float due; public int frame; public Action action; public MonoBehaviour owner; }
 
         static readonly object gate = new object();
         static readonly List<Timer> timers = new List<Timer>();
-        static readonly List<System.Threading.Tasks.Task> outside = new List<System.Threading.Tasks.Task>();
 
         /// <summary>Where the tagged lines go: the console, or a test's writer.</summary>
         public static TextWriter Out = Console.Out;
@@ -33,22 +32,13 @@ namespace UnityEngine
         /// call. Safe to call from another thread.</summary>
         public static void Schedule(float delaySeconds, Action action) { ScheduleFor(null, delaySeconds, action); }
 
-        /// <summary>Outside work (a request to a local server) that the next frame first waits for, in real time and
-        /// at most 15 s, as such an answer comes within a frame of the engine's, so what it schedules lands on that
-        /// frame. Safe to call from another thread.</summary>
-        public static void Await(System.Threading.Tasks.Task task) { lock (gate) outside.Add(task); }
-
-        internal static void ScheduleFor(MonoBehaviour owner, float delay, Action action, string name = null)
+        internal static void ScheduleFor(MonoBehaviour owner, float delay, Action action)
         {
-            lock (gate) timers.Add(new Timer { due = Time.time + delay, frame = Time.frameCount + 1, action = action, owner = owner, name = name });
+            lock (gate) timers.Add(new Timer { due = Time.time + delay, frame = Time.frameCount + 1, action = action, owner = owner });
         }
-        internal static void CancelFor(MonoBehaviour owner, string name)
+        internal static void CancelFor(MonoBehaviour owner)
         {
-            lock (gate) timers.RemoveAll(t => ReferenceEquals(t.owner, owner) && (name == null || t.name == name));
-        }
-        internal static bool IsScheduledFor(MonoBehaviour owner, string name)
-        {
-            lock (gate) return timers.Any(t => ReferenceEquals(t.owner, owner) && t.name == name);
+            lock (gate) timers.RemoveAll(t => ReferenceEquals(t.owner, owner));
         }
 
         /// <summary>Hands the player a scene outline by name.</summary>
@@ -66,7 +56,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
-            lock (gate) { timers.Clear(); outside.Clear(); }
+            lock (gate) timers.Clear();
             Resources.ClearCache();
             SceneManager.pending = null;
             Time.time = 0f;
@@ -76,9 +66,6 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            System.Threading.Tasks.Task[] waiting;
-            lock (gate) { waiting = outside.ToArray(); outside.Clear(); }
-            try { System.Threading.Tasks.Task.WaitAll(waiting, TimeSpan.FromSeconds(15)); } catch (AggregateException) { }
             Time.frameCount++;
             Time.time += Time.FrameSeconds;
             Engine.RunStarts();

@@ -1,7 +1,9 @@
 // Stand-in for UniRx (Reactive Extensions for Unity): Observable.Timer, Subscribe,
-// ObserveEveryValueChanged and AddTo, run on simulated frames by a MainThreadDispatcher object.
+// ObserveEveryValueChanged, AddTo and ObservableWWW.Post, run on simulated frames by a MainThreadDispatcher object.
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace UniRx
@@ -14,9 +16,9 @@ namespace UniRx
             return new TimerObservable((float)dueTime.TotalSeconds);
         }
 
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError = null)
         {
-            return source.Subscribe(new ActionObserver<T>(onNext));
+            return source.Subscribe(new ActionObserver<T>(onNext, onError));
         }
 
         // Gives the current value at once, then each change, checked every frame.
@@ -120,14 +122,20 @@ namespace UniRx
     internal class ActionObserver<T> : IObserver<T>
     {
         private readonly Action<T> onNext;
+        private readonly Action<Exception> onError;
 
-        public ActionObserver(Action<T> onNext)
+        public ActionObserver(Action<T> onNext, Action<Exception> onError)
         {
             this.onNext = onNext;
+            this.onError = onError;
         }
 
         public void OnNext(T value) { onNext(value); }
-        public void OnError(Exception error) { throw error; }
+        public void OnError(Exception error)
+        {
+            if (onError == null) throw error;
+            onError(error);
+        }
         public void OnCompleted() { }
     }
 
@@ -213,6 +221,80 @@ namespace UniRx
                     observer.OnNext(value);
                 }
                 return false;
+            }
+        }
+    }
+
+    // POST to a server: the answer's text, or a failure or error status as OnError, on the next frame's
+    // dispatch, which waits for it (at most 15 s of real time), as a server on this machine answers within a frame.
+    public static class ObservableWWW
+    {
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+
+        public static IObservable<string> Post(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            return new PostObservable(url, postData, headers);
+        }
+
+        private class PostObservable : IObservable<string>
+        {
+            private readonly string url;
+            private readonly byte[] postData;
+            private readonly Dictionary<string, string> headers;
+
+            public PostObservable(string url, byte[] postData, Dictionary<string, string> headers)
+            {
+                this.url = url;
+                this.postData = postData;
+                this.headers = headers;
+            }
+
+            public IDisposable Subscribe(IObserver<string> observer)
+            {
+                ByteArrayContent content = new ByteArrayContent(postData);
+                foreach (KeyValuePair<string, string> header in headers)
+                {
+                    content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+                PostWork work = new PostWork { observer = observer, answer = Send(url, content) };
+                MainThreadDispatcher.Add(work);
+                return new WorkDisposable(work);
+            }
+
+            private static async Task<string> Send(string url, ByteArrayContent content)
+            {
+                HttpResponseMessage response = await client.PostAsync(url, content);
+                string text = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new Exception((int)response.StatusCode + " " + response.ReasonPhrase + " " + text);
+                }
+                return text;
+            }
+        }
+
+        private class PostWork : MainThreadDispatcher.Work
+        {
+            public IObserver<string> observer;
+            public Task<string> answer;
+
+            public override bool Run()
+            {
+                try
+                {
+                    answer.Wait();
+                }
+                catch (AggregateException)
+                {
+                }
+                if (answer.IsFaulted)
+                {
+                    observer.OnError(answer.Exception.InnerException);
+                    return true;
+                }
+                observer.OnNext(answer.Result);
+                observer.OnCompleted();
+                return true;
             }
         }
     }

@@ -15,7 +15,7 @@ namespace UnityEngine
         internal AudioClip() { }
 
         /// <summary>Seconds; a blank placeholder lasts one second.</summary>
-        public float length { get; internal set; } = 1f;
+        public float length { get; } = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -96,16 +96,12 @@ namespace UnityEngine
         int m_Plays;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
-        /// <summary>The state last played.</summary>
-        public string CurrentState { get; private set; } = "";
 
         /// <summary>Plays the state. Where it has a message, an active, enabled animator sends it to its
         /// object MessageDelay seconds later, unless by then another state was played or the animator was
         /// destroyed, disabled or made inactive.</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
-            CurrentState = stateName ?? "";
             int play = ++m_Plays;
             if (!isActiveAndEnabled || stateName == null) return;
             if (!StateMessages.TryGetValue(stateName, out string message)) return;

@@ -13,7 +13,7 @@ namespace UnityEngine
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly engine = typeof(Cloner).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -30,8 +30,7 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
             clone.name = source.name + "(Clone)";
-            if (parent != null) clone.transform.SetParent(parent, place);
-            else Engine.AddRoot(clone);
+            Engine.AddRoot(clone);
             if (place) { clone.transform.position = position; clone.transform.rotation = rotation; }
             Engine.ActivateScene(new[] { clone });
             return original is Component ? (Object)map[original] : clone;
@@ -43,7 +42,6 @@ namespace UnityEngine
             go.m_IsAsset = false;
             go.m_Active = src.m_Active;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             var t = go.transform; var st = src.transform;

@@ -22,9 +22,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     /// <summary>An axis-aligned box.</summary>
@@ -35,9 +33,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -94,7 +89,6 @@ namespace UnityEngine
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             if (!LocalRaycast(o, d, out float t) || t < 0f || t > maxDistance) return false;
             hitInfo.point = ray.GetPoint(t);
-            hitInfo.distance = t;
             hitInfo.collider = this;
             return true;
         }
@@ -197,10 +191,9 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override Bounds LocalBounds() { return new Bounds(center, size); }
+        internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, size); }
     }
 
     public class MeshCollider : Collider

@@ -28,50 +28,33 @@ namespace UnityEngine
         public static void OpenURL(string url) { Player.Print("url", url); }
     }
 
-    /// <summary>Keys of three kinds (int, float, string), one value a key, in PlayerPrefs.json under
-    /// Application.persistentDataPath: read on first use, written on each change.</summary>
+    /// <summary>String keys in PlayerPrefs.json under Application.persistentDataPath: read on first use,
+    /// written on each change.</summary>
     public static class PlayerPrefs
     {
-        class Store
-        {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
-        }
-
         static readonly object gate = new object();
         static readonly JsonSerializerOptions json = new JsonSerializerOptions
         {
             WriteIndented = true,
             Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
         };
-        static Store store;
+        static Dictionary<string, string> store;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
         /// <summary>Forgets what was read, so the next use reads the file again (after the data folder changed).</summary>
         public static void Reload() { lock (gate) store = null; }
 
-        static Store Data
+        static Dictionary<string, string> Data
         {
             get
             {
                 if (store != null) return store;
-                store = new Store();
+                store = new Dictionary<string, string>();
                 string file = FilePath;
                 if (File.Exists(file))
                 {
-                    try
-                    {
-                        var read = JsonSerializer.Deserialize<Store>(File.ReadAllText(file), json);
-                        if (read != null)
-                        {
-                            store.ints = read.ints ?? store.ints;
-                            store.floats = read.floats ?? store.floats;
-                            store.strings = read.strings ?? store.strings;
-                        }
-                    }
+                    try { store = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file), json) ?? store; }
                     catch (JsonException e) { Debug.LogError("PlayerPrefs: " + file + " unreadable: " + e.Message); }
                 }
                 return store;
@@ -86,61 +69,23 @@ namespace UnityEngine
             File.Move(tmp, file, true);
         }
 
-        /// <summary>One value a key: setting a key of one kind drops it from the others.</summary>
-        static void Change(string key, Action<Store> set)
+        public static void SetString(string key, string value)
         {
             lock (gate)
             {
-                var d = Data;
-                d.ints.Remove(key); d.floats.Remove(key); d.strings.Remove(key);
-                set(d);
+                Data[key] = value ?? "";
                 Write();
             }
         }
 
-        public static void SetInt(string key, int value) { Change(key, d => d.ints[key] = value); }
-        public static void SetFloat(string key, float value) { Change(key, d => d.floats[key] = value); }
-        public static void SetString(string key, string value) { Change(key, d => d.strings[key] = value ?? ""); }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            lock (gate) return Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            lock (gate) return Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
-        }
         public static string GetString(string key, string defaultValue = "")
         {
-            lock (gate) return Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
+            lock (gate) return Data.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static bool HasKey(string key)
         {
-            lock (gate)
-            {
-                var d = Data;
-                return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                var d = Data;
-                bool any = d.ints.Remove(key) | d.floats.Remove(key) | d.strings.Remove(key);
-                if (any) Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                store = new Store();
-                Write();
-            }
+            lock (gate) return Data.ContainsKey(key);
         }
 
         /// <summary>Each change is already on disk; this writes the file once more.</summary>

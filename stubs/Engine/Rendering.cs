@@ -40,31 +40,26 @@ namespace UnityEngine
     {
         static readonly Registry<Camera> cameras = new Registry<Camera>();
 
-        float m_Aspect = -1f;
-
         public Camera() { cameras.Add(this); }
 
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float depth { get; set; }
+        public float nearClipPlane { get; } = 0.3f;
         /// <summary>The viewport, in parts of the screen.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         internal Rect pixelRect
         {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
         }
-        /// <summary>Width over height of the viewport, unless set.</summary>
+        /// <summary>Width over height of the viewport.</summary>
         public float aspect
         {
             get
             {
-                if (m_Aspect > 0f) return m_Aspect;
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
-            set { m_Aspect = value; }
         }
 
         /// <summary>The first active, enabled camera tagged MainCamera.</summary>
@@ -143,14 +138,13 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; internal set; } = 8;
-        public int height { get; internal set; } = 8;
+        public int width { get; } = 8;
+        public int height { get; } = 8;
     }
 
     public class Texture2D : Texture
     {
         internal Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
         /// <summary>A plain grey JPEG of the texture's size (the placeholder art has no pixels to keep).</summary>
         public byte[] EncodeToJPG() { return Jpeg.Grey(width, height); }
@@ -193,19 +187,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        Texture2D m_Texture;
-
         internal Sprite() { }
-
-        /// <summary>The sheet the sprite is cut from: a texture of the same name.</summary>
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null) m_Texture = new Texture2D(8, 8) { name = name };
-                return m_Texture;
-            }
-        }
     }
 
     public class Material : Object
@@ -242,9 +224,6 @@ namespace UnityEngine
             renderers.Add(this);
         }
 
-        public bool enabled { get; set; } = true;
-        /// <summary>Whether the main camera sees it, as of the last visibility step.</summary>
-        public bool isVisible { get { lock (seen) return seen.Contains(this); } }
 
         public Material sharedMaterial
         {
@@ -295,9 +274,10 @@ namespace UnityEngine
             foreach (var r in renderers.Live())
             {
                 if (r == null || r.gameObject == null) continue;
-                bool now = cam != null && r.enabled && r.gameObject.activeInHierarchy && cam.InView(r.transform.position);
-                if (now == r.isVisible) continue;
-                lock (seen) { if (now) seen.Add(r); else seen.Remove(r); }
+                bool now = cam != null && r.gameObject.activeInHierarchy && cam.InView(r.transform.position);
+                bool changed;
+                lock (seen) changed = now ? seen.Add(r) : seen.Remove(r);
+                if (!changed) continue;
                 r.gameObject.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
             }
         }
@@ -312,7 +292,6 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector3[] normals { get; private set; } = new Vector3[0];
         public Bounds bounds { get; set; }
 
         public void Clear()
@@ -320,23 +299,11 @@ namespace UnityEngine
             vertices = new Vector3[0];
             triangles = new int[0];
             uv = new Vector2[0];
-            normals = new Vector3[0];
             bounds = new Bounds();
         }
 
-        /// <summary>Each vertex's normal: the sum of its triangles' face normals, normalized.</summary>
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                Vector3 face = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                n[a] += face; n[b] += face; n[c] += face;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
+        /// <summary>Normals serve only the drawing, and nothing is drawn.</summary>
+        public void RecalculateNormals() { }
 
         public void RecalculateBounds()
         {

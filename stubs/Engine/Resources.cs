@@ -38,7 +38,6 @@ namespace UnityEngine
             return list.Where(o => o != null).ToArray();
         }
 
-        public static void UnloadUnusedAssets() { }
         internal static void ClearCache() { cache.Clear(); }
 
         static string FindFile(string path)
@@ -138,23 +137,12 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
-    }
-
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
         internal static readonly Dictionary<string, string> outlines = new Dictionary<string, string>();
         internal static string pending;
-        static string active = "";
 
-        public static Scene GetActiveScene() { return new Scene { name = active }; }
         public static void LoadScene(string sceneName) { pending = sceneName; }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { pending = sceneName; }
 
         /// <summary>Destroys every object not kept with DontDestroyOnLoad, then builds the scene's outline.</summary>
         internal static void LoadPending()
@@ -164,8 +152,6 @@ namespace UnityEngine.SceneManagement
             pending = null;
             if (!outlines.TryGetValue(name, out var text)) { Debug.LogError("Scene '" + name + "' couldn't be loaded."); return; }
             Engine.ClearScene(false);
-            active = name;
-            Engine.LevelLoadTime = Time.time;
             var roots = Outline.ParseScene(text);
             Engine.ActivateScene(roots);
         }

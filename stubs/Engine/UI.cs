@@ -10,15 +10,13 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Listeners run in the order they were added; one added or removed during Invoke takes
+    /// <summary>Listeners run in the order they were added; one added during Invoke takes
     /// effect from the next Invoke.</summary>
     public class UnityEvent
     {
         List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke()
         {
             foreach (var call in m_Calls.ToArray()) call();
@@ -30,8 +28,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg0)
         {
             foreach (var call in m_Calls.ToArray()) call(arg0);
@@ -41,13 +37,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
 }
 
@@ -72,19 +64,11 @@ namespace UnityEngine.UI
 
         /// <summary>Never null: null is kept as "".</summary>
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
-        float m_FillAmount = 1f;
-
         public Sprite sprite { get; set; }
-        public Type type { get; set; } = Type.Simple;
-        /// <summary>Kept in [0, 1].</summary>
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
     public class Button : MonoBehaviour
@@ -94,7 +78,7 @@ namespace UnityEngine.UI
         ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public bool interactable { get; set; } = true;
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
     /// <summary>An on/off switch. Setting isOn fires onValueChanged only when the value changes; in an
@@ -111,8 +95,8 @@ namespace UnityEngine.UI
         /// <summary>The check mark: shown while the toggle is on.</summary>
         public Graphic graphic;
 
-        public bool interactable { get; set; } = true;
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public bool interactable { get; } = true;
+        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } }
 
         public ToggleGroup group
         {
