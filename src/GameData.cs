@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using LitJson;
 
 /*
@@ -62,7 +61,6 @@ public class GameData {
 	}
 
 	private GameData() {
-		RegisterDateTimeJson();
 		LoadDataAssets();
 		Load();
 	}
@@ -70,18 +68,6 @@ public class GameData {
 	// ---------------------------------------------
 	// 読み込み・保存
 	// ---------------------------------------------
-
-	/// <summary>
-	/// LitJson は DateTime を秒までの書式でしか書かないので、往復できる ISO 8601 で読み書きする
-	/// </summary>
-	private static void RegisterDateTimeJson() {
-		JsonMapper.RegisterExporter<DateTime>((DateTime date, JsonWriter writer) => {
-			writer.Write(date.ToString("o", CultureInfo.InvariantCulture));
-		});
-		JsonMapper.RegisterImporter<string, DateTime>((string str) => {
-			return DateTime.Parse(str, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-		});
-	}
 
 	private void LoadDataAssets() {
 		item_data = LoadData<ItemData>("ItemData");
@@ -131,13 +117,7 @@ public class GameData {
 	}
 
 	private static T LoadData<T>(string name) where T : ScriptableObject {
-		T data = Resources.Load<T>(DATA_PATH + name);
-		if (null == data) {
-			// データがない場合は空のデータで続ける
-			Debug.LogError("データがありません:" + DATA_PATH + name);
-			data = ScriptableObject.CreateInstance<T>();
-		}
-		return data;
+		return Resources.Load<T>(DATA_PATH + name);
 	}
 
 	private void Load() {
@@ -359,11 +339,6 @@ public class GameData {
 		foreach (string key in item_dic.Keys) {
 			dic.Add(key, GetItem(key));
 		}
-		foreach (string key in save.has_item_data.Keys) {
-			if (!dic.ContainsKey(key)) {
-				dic.Add(key, save.has_item_data[key]);
-			}
-		}
 		return dic;
 	}
 
@@ -567,12 +542,11 @@ public class GameData {
 	// アチーブメント
 	// ---------------------------------------------
 
-	// 達成を記録し、達成率で数えるフラグも立てる
+	// 達成率で数えるフラグを立てる
 	public void SetAchievement(string key) {
 		if (string.IsNullOrEmpty(key)) {
 			return;
 		}
-		save.is_achievement[key] = true;
 		AchievementData.Param p;
 		if (achievement_dic.TryGetValue(key, out p) && !string.IsNullOrEmpty(p.flgName)) {
 			save.event_flg_data[p.flgName] = true;
@@ -692,7 +666,6 @@ public class GameData {
 		save.has_archive_data.Clear();
 		save.read_file.Clear();
 		save.magazineLookCount = 0;
-		save.mail_no = 0;
 		save.used_hint.Clear();
 		save.playTime = 0;
 		Save();

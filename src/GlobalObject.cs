@@ -22,7 +22,7 @@ public class GlobalObject {
 
 	public string StringParam {
 		get { return string_param; }
-		set { string_param = (null == value) ? string.Empty : value; }
+		set { string_param = value; }
 	}
 
 	/// <summary>
