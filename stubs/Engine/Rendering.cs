@@ -138,16 +138,14 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; } = 8;
-        public int height { get; } = 8;
     }
 
     public class Texture2D : Texture
     {
         internal Texture2D() { }
 
-        /// <summary>A plain grey JPEG of the texture's size (the placeholder art has no pixels to keep).</summary>
-        public byte[] EncodeToJPG() { return Jpeg.Grey(width, height); }
+        /// <summary>A plain grey 8x8 JPEG (the placeholder art has no pixels to keep).</summary>
+        public byte[] EncodeToJPG() { return Jpeg.Grey(8, 8); }
     }
 
     /// <summary>A baseline greyscale JPEG whose every 8x8 block is mid grey: one DC and one AC Huffman code,
@@ -156,8 +154,6 @@ namespace UnityEngine
     {
         internal static byte[] Grey(int width, int height)
         {
-            width = Math.Max(1, Math.Min(width, 65535));
-            height = Math.Max(1, Math.Min(height, 65535));
             var o = new MemoryStream();
             void Bytes(params int[] b) { foreach (int x in b) o.WriteByte((byte)x); }
             Bytes(0xFF, 0xD8);                                              // SOI
