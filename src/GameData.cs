@@ -445,9 +445,9 @@ public class GameData {
 	// 雑誌の切り抜きを見た回数 (切り抜きは3枚、最後の1枚で止まる)
 	private const int MAGAZINE_CLIP_COUNT = 3;
 	public int MagazineLookCount {
-		get { return Mathf.Min(save.magazineLookCount, MAGAZINE_CLIP_COUNT); }
+		get { return Math.Min(save.magazineLookCount, MAGAZINE_CLIP_COUNT); }
 		set {
-			save.magazineLookCount = Mathf.Min(value, MAGAZINE_CLIP_COUNT);
+			save.magazineLookCount = Math.Min(value, MAGAZINE_CLIP_COUNT);
 			Save();
 		}
 	}

@@ -162,7 +162,7 @@ namespace UnityEngine
         }
 
         /// <summary>What the 360° view shows of the object: for the main camera its heading, pitch and field of
-        /// view; for an enabled renderer with a texture its texture, and while a second material over it still
+        /// view; for a renderer with a texture its texture, and while a second material over it still
         /// shows (a fade), that one with its alpha.</summary>
         static string View(GameObject go)
         {
@@ -174,7 +174,7 @@ namespace UnityEngine
                 shown += " heading " + Num(e.y) + " pitch " + Num(e.x > 180f ? e.x - 360f : e.x) + " fov " + Num(cam.fieldOfView);
             }
             var r = go.GetComponent<Renderer>();
-            Material[] m = r != null && r.enabled ? r.m_Materials : new Material[0];
+            Material[] m = r != null ? r.m_Materials : new Material[0];
             if (m.Length > 0 && m[0] != null && m[0].mainTexture != null) shown += " [" + m[0].mainTexture.name + "]";
             if (m.Length > 1 && m[1] != null && m[1].mainTexture != null && m[1].color.a >= 0.005f)
                 shown += " fading in under [" + m[1].mainTexture.name + "] alpha " + Num(m[1].color.a, "0.##");
@@ -198,7 +198,7 @@ namespace UnityEngine
             var g = over.GetComponent<Graphic>();
             if (!over.activeInHierarchy || g == null || !g.enabled || !g.raycastTarget) return false;
             var area = (RectTransform)over.transform;
-            while (area.parent != null && area.anchorMin == Vector2.zero && area.anchorMax == Vector2.one) area = (RectTransform)area.parent;
+            while (area.parent != null && area.anchorMin == new Vector2(0f, 0f) && area.anchorMax == new Vector2(1f, 1f)) area = (RectTransform)area.parent;
             return (area.parent == null && area.GetComponent<Canvas>() != null) || go.transform.IsChildOf(area);
         }
 
