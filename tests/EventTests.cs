@@ -174,4 +174,48 @@ public class EventTests : GameTest
             "ディレイの時間がfloatにできません", "StartVibrate の値が変", "イベントキー飛んでる？:9" })
             Assert.Contains("[error] " + e, Output);
     }
+
+    [Fact]
+    public void TheLobbyAndHouseDoorsOpenTheOutsideFloorAndTheStudy()
+    {
+        Continue("SCENE_LOBBY_1", "FLG_GET_MAP");
+        Run("tap View/Lobby1(Clone)/EVENT_LOBBY_DOOR", "wait 3", "tap Canvas/Header/MapButton", "tap Canvas/MapPop/Next", "tap Canvas/MapPop/Next",
+            "tap Canvas/MapPop/MAP_OUTSIDE/Entrance", "wait 2", "tap View/Entrance1(Clone)/EVENT_ENTRANCE_DOOR", "wait 4",
+            "tap Canvas/Header/MapButton", "tap Canvas/MapPop/MAP_OUTSIDE/Study", "wait 2");
+        Assert.Equal("SCENE_STUDY_1", Data.SceneString);
+    }
+
+    [Fact]
+    public void TheStudyDebugJumpLeavesTheDialsToPlay()
+    {
+        int row = new System.Collections.Generic.List<string>(Data.GetSceneDic().Keys).IndexOf("SCENE_STUDY_1") + 1;
+        Start();
+        Run("wait 5", "tap Dbg/List", "tap Dbg/Scroll/Content/DbgListBtn(Clone)[" + row + "]", "wait 2");
+        Assert.True(Tappable("View/Study1(Clone)/EVENT_STUDY_DOOR"));
+    }
+
+    [Theory]
+    [InlineData("SCENE_GARDEN_2", "item_garden_rope", "tap Canvas/Header/ItemButton|tap Canvas/ItemPop/ItemListBack/item_garden_rope|tap Canvas/ItemPop/ItemBtn/Use|wait 3", "2")]
+    [InlineData("SCENE_MORTUARY_1", "FLG_DOLL_GHOST", "tap View/Mortuary1(Clone)/EVENT_MORTUARY_DARK|wait 4", "3")]
+    [InlineData("SCENE_STUDY_1", "FLG_OPEN_STUDY_DOOR", "tap View/Study1(Clone)/EVENT_STUDY_INNER_ROOM|wait 1|tap FullImgCanvas/PREFAB_STUDY_RECORD|wait 4", "4")]
+    public void EndingsTwoToFourLoadInPlayWithTheirAchievementFlag(string scene, string key, string taps, string ed)
+    {
+        Continue(scene, key);
+        Run(taps.Split('|'));
+        Assert.Equal("SCENE_ED_" + ed, Data.SceneString);
+        Assert.True(Data.GetEventFlg("FLG_ED" + ed));
+    }
+
+    [Fact]
+    public void TheRiverHintPopupGoesToTheStoreOrPaysThreeMagatamaToClear()
+    {
+        const string R = "FullImgCanvas/PREFAB_OVER_RIVER_", Game = "tap View/HospitalRoom1(Clone)/EVENT_OVER_RIVER_GAME";
+        Continue("SCENE_HOSPITALROOM_1");
+        Run(Game, "tap " + R + "GAME/Hint", "tap " + R + "POP/ShopBtn", "wait 1");
+        Assert.Contains("Canvas/HintPop/Shop", Screen());
+        Data.AddFreeMagatama(3);
+        Run("tap Canvas/HintPop/Close", "wait 1", Game, "tap " + R + "GAME/Hint", "tap " + R + "POP/MagatamaSelect/Yes", "wait 1");
+        Assert.True(Data.GetEventFlg("FLG_OVER_RIVER_GAME_CLEAR") && Data.GetAllMagatama() == 0 && Output.Contains("label=No:42"));
+        Assert.Equal("全員が向こう岸へ渡った", Message);
+    }
 }
