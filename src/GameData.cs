@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 
 /*
@@ -560,8 +561,9 @@ public class GameData {
 		Save();
 	}
 
+	// 達成率で数える行 (flgName が空の行は Google Play だけの実績)
 	public Dictionary<string, AchievementData.Param> GetAchievementDic() {
-		return new Dictionary<string, AchievementData.Param>(achievement_dic);
+		return achievement_dic.Where(p => !string.IsNullOrEmpty(p.Value.flgName)).ToDictionary(p => p.Key, p => p.Value);
 	}
 
 	public string GetAndroidAchievementID(string key) {

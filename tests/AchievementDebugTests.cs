@@ -27,6 +27,7 @@ public class AchievementDebugTests : GameTest
         Assert.False(archives.IsGameCenterAchievementEnabled(12));
         Run("tap Dbg/List", "tap " + Row("SCENE_STUDY_1"), "wait 2");
         Assert.True(archives.IsGameCenterAchievementEnabled(12));
+        Assert.Contains("View/Study1(Clone)/EVENT_STUDY_DOOR (tap)", Screen()); // the dials are left to play
         Assert.False(archives.IsGameCenterAchievementEnabled(14));
         foreach (var key in GameData.GetInstance().GetArchiveDic().Keys) GameData.GetInstance().SetArchiveGet(key);
         Assert.True(archives.IsGameCenterAchievementEnabled(14));

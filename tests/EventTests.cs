@@ -187,15 +187,6 @@ public class EventTests : GameTest
         Assert.Equal("SCENE_STUDY_1", Data.SceneString);
     }
 
-    [Fact]
-    public void TheStudyDebugJumpLeavesTheDialsToPlay()
-    {
-        int row = new System.Collections.Generic.List<string>(Data.GetSceneDic().Keys).IndexOf("SCENE_STUDY_1") + 1;
-        Start();
-        Run("wait 5", "tap Dbg/List", "tap Dbg/Scroll/Content/DbgListBtn(Clone)[" + row + "]", "wait 2");
-        Assert.True(Tappable("View/Study1(Clone)/EVENT_STUDY_DOOR"));
-    }
-
     [Theory]
     [InlineData("SCENE_GARDEN_2", "item_garden_rope", "tap Canvas/Header/ItemButton|tap Canvas/ItemPop/ItemListBack/item_garden_rope|tap Canvas/ItemPop/ItemBtn/Use|wait 3", "2")]
     [InlineData("SCENE_MORTUARY_1", "FLG_DOLL_GHOST", "tap View/Mortuary1(Clone)/EVENT_MORTUARY_DARK|wait 4", "3")]
