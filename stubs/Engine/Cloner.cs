@@ -46,8 +46,7 @@ namespace UnityEngine
             map[src.transform] = go.transform;
             var t = go.transform; var st = src.transform;
             t.m_LocalPosition = st.m_LocalPosition; t.m_LocalRotation = st.m_LocalRotation; t.m_LocalScale = st.m_LocalScale;
-            if (st is RectTransform sr && t is RectTransform tr) tr.sizeDelta = sr.sizeDelta;
-            if (st is RectTransform ar && t is RectTransform at) { at.anchorMin = ar.anchorMin; at.anchorMax = ar.anchorMax; }
+            if (st is RectTransform sr && t is RectTransform tr) { tr.sizeDelta = sr.sizeDelta; tr.anchorMin = sr.anchorMin; tr.anchorMax = sr.anchorMax; }
             foreach (var c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
