@@ -13,7 +13,9 @@ public class AchievementDebugTests : GameTest
         Run("wait 5", "tap TitleMain/Achievement");
         Assert.Contains("[log] Connected!", Output);
         Assert.Contains("[gp] show achievements", Output);
-        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
+        Run("tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap " + Row("SCENE_GARDEN_FIRST"), "wait 2", "tap View/Garden(Clone)/EVENT_GET_MAP", "wait 4");
+        Assert.Contains("[gp] unlock " + GameData.GetInstance().GetAndroidAchievementID("1") + "\n", Output);
+        Run("tap Dbg/List", "tap " + Row("SCENE_WAREHOUSE_2"), "wait 2");
         Assert.Contains("[ga] screen WareHouse", Output);
         Run("tap Canvas/Message", "wait 1", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 2",
             "tap FullImgCanvas/PREFAB_WAREHOUSE_NOISE/Off", "wait 2", "tap " + Warehouse + "EVENT_WAREHOUSE_RADIO", "wait 1");

@@ -149,8 +149,10 @@ public class EventTests : GameTest
     [Fact]
     public void FixedSceneKeepsItsBackgroundAndShowsBackOnlyWhenHidden()
     {
-        Continue("SCENE_WAREHOUSE_2", "FLG_GET_MAP");
-        Run("tap " + W + "EVENT_WAREHOUSE_BOX");
+        Continue("SCENE_GARDEN_2", "FLG_GET_MAP");
+        Run("tap " + G + "EVENT_GARDEN_WAREHOUSE", "wait 2", "tap " + W + "EVENT_WAREHOUSE_BOX");
+        Assert.True(Message == "薄暗い倉庫だ。" && !BackBtn); // the entry message holds the screen
+        Run("wait " + (define.SHOW_TEXT_SECOND + 1), "tap " + W + "EVENT_WAREHOUSE_BOX");
         Assert.True(BackBtn && !Full.enabled);
         Assert.Equal("box_open", GameObject.Find("Lid").GetComponent<Image>().sprite.name);
         Run("tap Manager/FullImageBackBtn", "wait 1");

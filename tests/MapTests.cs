@@ -94,19 +94,19 @@ public class MapTests : GameTest
         Assert.Equal(scene != "SCENE_ENTRANCE", Output.Contains("[ad] interstitial 1"));
     }
 
-    [Theory]
-    [InlineData("FLG_OPE_DOOR_OPEN", true)]
-    [InlineData("FLG_OPE_DOOR_OPEN FLG_OPE_LOST_CAMERA", false)]
-    [InlineData("", false)]
-    public void InTheOperatingRoomFootstepsComeInsteadOfTheMapWhileTheDoorIsOpen(string flags, bool footsteps)
+    [Fact]
+    public void InTheOperatingRoomFootstepsComeInsteadOfTheMapFromTheBedUntilTheGhost()
     {
-        OpenMap("SCENE_OPEROOM_1", flags.Split(' '));
-        Assert.Equal(!footsteps, Screen().Contains(Pop + "MAP_B1/Floor"));
-        Assert.Equal(footsteps, Screen().Contains("Canvas/Message/Text \"足音が近づいてくる"));
-        Assert.Equal(!footsteps, GameData.GetInstance().CanPushUIFlg);
+        Continue("SCENE_OPEROOM_1", "FLG_GET_MAP");
+        Run("tap View/OpeRoom1(Clone)/EVENT_OPE_ROOM_BED", "wait 4", "tap Canvas/Header/MapButton", "wait 1");
+        Assert.DoesNotContain(Pop, Screen());
+        Assert.Contains("Canvas/Message/Text \"足音が近づいてくる", Screen());
+        Assert.False(GameData.GetInstance().CanPushUIFlg);
 
         Run("wait " + (define.SHOW_TEXT_SECOND + 1));
         Assert.DoesNotContain("Canvas/Message", Screen());
         Assert.True(GameData.GetInstance().CanPushUIFlg);
+        Run("drag 72", "wait 3", "tap Canvas/Header/MapButton", "wait 1"); // the bed's ghost comes into view
+        Assert.Contains(Pop + "MAP_B1/Floor", Screen());
     }
 }
