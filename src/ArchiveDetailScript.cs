@@ -37,7 +37,7 @@ public class ArchiveDetailScript : MonoBehaviour {
 	private void SetPageBtn(){
 		if (page == 0) {
 			PrevBtn.SetActive(false);
-			NextBtn.SetActive(true);
+			NextBtn.SetActive(page + 1 < max_page);
 		}else if (max_page == page + 1 ) {
 			PrevBtn.SetActive(true);
 			NextBtn.SetActive(false);

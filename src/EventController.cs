@@ -298,7 +298,7 @@ public class EventController : CommonController {
 		} else if (define.EVE_DESTROY_PREFAB.Equals(content)) {
 			DestroyPrefab(event_dic[event_context_no].content);
 		} else if (define.EVE_SET_UI_FLG_FALSE.Equals(content)) {
-			SwitchUIFlg(false, event_dic[event_context_no].event_content);
+			SwitchUIFlg(false, event_dic[event_context_no].other);
 		} else if (define.EVE_SET_UI_FLG_TRUE.Equals(content)) {
 			SwitchUIFlg(true, string.Empty);
 		} else if (define.EVE_LOAD_SCENE.Equals(content)) {
@@ -768,6 +768,11 @@ public class EventController : CommonController {
 		Quaternion target_rotation = Quaternion.Euler(rotate, cObj.transform.eulerAngles.y, cObj.transform.eulerAngles.z);
 			float time = Time.time - starTime;
 			cObj.transform.rotation = Quaternion.Slerp(cObj.transform.rotation, target_rotation, time);
+			if (time < 1) {
+				Observable.Timer (TimeSpan.FromSeconds (0.010)).Subscribe (_ => {
+					PlayRotateAnimX(rotate , starTime);
+				});
+			}
 
 
 		}
@@ -1127,7 +1132,10 @@ public class EventController : CommonController {
 			}
 			
 			//バイブレーションをつける
-			StartVibrate("2");
+			if (GameData.GetInstance ().IsVIBRATE) {
+				Handheld.Vibrate ();
+				VibrateScript.vibrate (2);
+			}
 			
 			Observable.Timer (TimeSpan.FromSeconds (time)).Subscribe (_ => {
 				SetEventNo ();

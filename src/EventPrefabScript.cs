@@ -35,16 +35,19 @@ public class EventPrefabScript :  CommonController{
 			//一定時間で破棄したいとき
 			if( string.Empty != nextEvent_nothingFlg ){
 				
-				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabFlgCheck());
+				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabFlgCheck()).AddTo(this);
 			}else if( string.Empty != nextEvent_nothingItem ){
 				
-				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabItemCheck());
+				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabItemCheck()).AddTo(this);
+			}else if( string.Empty != nextEvent_nothingArchive ){
+				
+				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabArchiveCheck()).AddTo(this);
 			}else{
-				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabOnly());
+				Observable.Timer( TimeSpan.FromSeconds(autoDestorySet) ).Subscribe(_ => EndEventInDestoryPrefabOnly()).AddTo(this);
 			}
 		}else if( autoDestoryOnlySet != 0 ){
 			//一定時間で破棄したいだけだけどRXは即時停止したいのでを作りました
-			Observable.Timer( TimeSpan.FromSeconds(autoDestoryOnlySet) ).Subscribe(_ => EndEventInDestoryPrefabOnly());
+			Observable.Timer( TimeSpan.FromSeconds(autoDestoryOnlySet) ).Subscribe(_ => EndEventInDestoryPrefabOnly()).AddTo(this);
 		}
 
 	}

@@ -72,13 +72,13 @@ public class EventScript : MonoBehaviour{
     /// <summary>
     /// テキスト表示
     /// </summary>
-    void DisplayText()
+    void DisplayText(int no)
     {
         //アニメーションを取得
         Animator anim = Text.GetComponent<Animator>();
         anim.Play("Anim_event_text_open", 0, 0f);
         //テキスト表示
-        Text.GetComponent<Text>().text = event_dic[event_context_no].content;
+        Text.GetComponent<Text>().text = event_dic[no].content;
     }
 
     /// <summary>
@@ -127,9 +127,10 @@ public class EventScript : MonoBehaviour{
             anim.Play("Anim_event_text_close", 0, 0f);
 	        	
             // 0.5秒待ってから実行
+            int no = event_context_no;
             Observable.Timer(TimeSpan.FromSeconds(0.5)).Subscribe(_ =>
-                DisplayText()
-            );
+                DisplayText(no)
+            ).AddTo(this);
         }
         //全体表示テキスト非表示
         else if (content.Equals("TEXT_DELETE"))
@@ -137,7 +138,7 @@ public class EventScript : MonoBehaviour{
             // 0.5秒待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(0.5)).Subscribe(_ =>
                 Text.SetActive(false)
-            );
+            ).AddTo(this);
             PushDisplay();
         }
         //セリフテキスト
@@ -159,7 +160,7 @@ public class EventScript : MonoBehaviour{
                         	event_dic[event_context_no].content;
             Observable.Timer(TimeSpan.FromSeconds(2.0)).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //画面を黒く
         else if (content.Equals("BLACK"))
@@ -179,7 +180,7 @@ public class EventScript : MonoBehaviour{
             // 0.3秒待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(0.3)).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //画面白くして、黒くして、戻す
         else if (content.Equals("FADE_OUT_IN"))
@@ -199,7 +200,7 @@ public class EventScript : MonoBehaviour{
             // 2秒待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(2.0)).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //画面を黒くしっぱなし
         //全画面の黒いのが1回だけ出てくる
@@ -221,7 +222,7 @@ public class EventScript : MonoBehaviour{
             // 2秒待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(2.0)).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //画面を黒くしっぱなし
         //全画面の黒いのが抜けていく
@@ -243,7 +244,7 @@ public class EventScript : MonoBehaviour{
             // 2秒待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(2.0)).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //全画面表示画像
         else if (content.Equals("FULL_IMAGE"))
@@ -266,7 +267,7 @@ public class EventScript : MonoBehaviour{
             // 指定秒数分待ってから実行
             Observable.Timer(TimeSpan.FromSeconds(float.Parse(event_dic[event_context_no].content))).Subscribe(_ =>
                 PushDisplay()
-            );
+            ).AddTo(this);
         }
         //指定要素にすぐ飛ぶ
         else if (content.Equals("LOAR"))
@@ -511,7 +512,7 @@ public class EventScript : MonoBehaviour{
         if ( point == 100)
         {
             GameObject.Find("Manager").GetComponent<EventController>()
-                .SubmitAchievementInNotEvent("19");
+                .SubmitAchievementInNotEvent("21");
         }
 
         //挑戦への道

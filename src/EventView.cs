@@ -27,7 +27,7 @@ public class EventView : MonoBehaviour {
             Observable.Timer(TimeSpan.FromSeconds(canTouchSec))
             .Subscribe(_ => {
                 NotTouchSet();
-            });
+            }).AddTo(this);
         }
     }
 

@@ -40,7 +40,9 @@ public class IntersectionTrigger : MonoBehaviour{
 	//-------------------------------------------------
 	private void OnTriggerExit(Collider other)
 	{
-		// Any collider leaving clears the flag, even if another trigger still overlaps.
-		snappingScript.SetIntersecting(false);
+		// Only other triggers count, as on entering.
+		if( true == other.isTrigger ){
+			snappingScript.SetIntersecting(false);
+		}
 	}
 }

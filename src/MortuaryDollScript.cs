@@ -15,7 +15,7 @@ public class MortuaryDollScript : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-        if (angleY + 10f < this.transform.eulerAngles.y || this.transform.eulerAngles.y < angleY - 10f)
+        if (10f < Mathf.Abs(Mathf.DeltaAngle(angleY, this.transform.eulerAngles.y)))
         {
             GameObject.Find("Manager").GetComponent<EventController>().SetEvent("EVENT_DOLL_GHOST", false);
             GameObject.Find("Manager").GetComponent<EventController>().StartEvent();

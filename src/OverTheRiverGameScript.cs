@@ -42,6 +42,9 @@ public class OverTheRiverGameScript : MonoBehaviour
     // ゲーム画面が表示されている状態かどうか
     private bool isGameDisplay = false;
 
+    // いかだが移動中かどうか
+    private bool isIkadaMove = false;
+
 	// Use this for initialization
 	void Start () {
         SoundController.GetInstance().PlayBGMWithVolume("213", 0.7f);
@@ -141,7 +144,7 @@ public class OverTheRiverGameScript : MonoBehaviour
     public void OnIkadaGoClick()
     {
 
-        if (!isGameDisplay)
+        if (!isGameDisplay || isIkadaMove)
         {
             return;
         }
@@ -150,6 +153,8 @@ public class OverTheRiverGameScript : MonoBehaviour
             Debug.Log("移動できない");
             return;
         }
+
+        isIkadaMove = true;
 
         // false→true true→false
         foreach (int index in ikada_list)
@@ -181,6 +186,7 @@ public class OverTheRiverGameScript : MonoBehaviour
 
     private void AnimIkadaEnd()
     {
+        isIkadaMove = false;
         ikada_list.Clear();
 
         UpdatePosition();

@@ -93,6 +93,7 @@ public class SphareTextureView : CommonController {
 			}
 
 			Material tmpMaterial = materials[0];
+			if (1 < materials.Length) Destroy(materials[1]);
 
 			materials = new Material[2];
 			materials[1] = tmpMaterial;

@@ -53,6 +53,7 @@ public class TimerController : MonoBehaviour {
 	private void CalculateRocoveryTime()
 	{
 		second = (float) (DateTime.Now - GameData.GetInstance().ADsTime).TotalSeconds;
+		start_time = Time.time - second;
 
 		if (RECOVERY_TIME < second) {
 			GameData.GetInstance ().IsDisplayAds = true;

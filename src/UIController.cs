@@ -209,7 +209,7 @@ public class UIController : MonoBehaviour
         GameData.GetInstance().CanTouchFlg = false;
 
 		GameData.GetInstance ().CanTouchFlg = false;
-		Header.RemoveComponent<Blinker> ();
+		MapButton.RemoveComponent<Blinker> ();
 		var anim = MapButton.GetComponent<Animator> ();
 		anim.enabled = true;
         GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity);

@@ -81,6 +81,12 @@ public class ArchiveTests : GameTest
         Assert.Contains(ImageDetail + "Image [archive_newspaper]", Screen());
         Assert.Contains(ImageDetail + "ArchiveTextTitle \"【古い新聞】\\n\"", Screen());
         Assert.Contains(ImageDetail + "Text \"病院の閉鎖を伝える記事\"", Screen());
+
+        // A comma with no line break after it: one page, and no Next past it.
+        GameData.GetInstance().GetArchiveDic()["archive_nurse_memo"].archive_content = "消灯は九時, 巡回は二時。";
+        Run("tap " + ImageDetail + "CloseBtn", "tap " + List + "archive_nurse_memo");
+        Assert.Contains(TextDetail + "PageBtn \"1/1\"", Screen());
+        Assert.DoesNotContain("NextBtn", Screen());
     }
 
     [Fact]

@@ -171,5 +171,13 @@ public class HintShopTests : GameTest
         Assert.Equal(2, GameData.GetInstance().GetAllMagatama());
         Run("tap " + Pop + "Close", "tap Canvas/Header/HintButton");
         Assert.Null(GameObject.Find("Canvas/AdsPop(Clone)"));
+
+        // Started again 14 minutes after that video: the buttons come back a minute later.
+        Data.ADsTime = System.DateTime.Now.AddMinutes(-14);
+        Restart();
+        Continue("SCENE_GARDEN_FIRST");
+        Assert.DoesNotContain("Canvas/Header/Ads", Screen());
+        Run("wait 60");
+        Assert.Contains("Canvas/Header/Ads [header_ads] (tap)", Screen());
     }
 }

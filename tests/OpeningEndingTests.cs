@@ -50,6 +50,16 @@ public class OpeningEndingTests : GameTest
     }
 
     [Fact]
+    public void NextWithinHalfASecondOfTheFirstLineStillShowsThatLine()
+    {
+        Start();
+        Run("wait 5", "tap TitleMain/Start", "wait 2", "tap Dbg/List", "tap " + Row("SCENE_OP"), "wait 0.3");
+        Run("tap " + Op + "MessgaeNext", "wait 0.2");
+        Assert.Contains(Op + "Text \"――その病院には", Screen());
+        Assert.Contains(Op + "sText/Text \"……ここが、あの病院か。\"", Screen());
+    }
+
+    [Fact]
     public void SkipLeavesTheOpeningForTheGarden()
     {
         NewGame();
@@ -129,7 +139,8 @@ public class OpeningEndingTests : GameTest
         PlayEd1(GameData.GetInstance().GetAchievementDic().Values.Select(a => a.flgName).ToArray());
         Assert.Equal("100%", Shown(Ed + "Recode/Point"));
         Assert.Equal("", Shown(Ed + "Recode/HintTitle"));
-        Assert.Contains("label=No:19", Output);
+        Assert.Contains("label=No:21", Output);
+        Assert.Contains("[gp] unlock " + GameData.GetInstance().GetAndroidAchievementID("21"), Output);
     }
 
     [Theory]

@@ -101,7 +101,7 @@ public class PuzzleTests : GameTest
         Run("tap OK", "tap Chara1", "tap Chara2", "tap Chara3");
         Assert.Contains("Ikada/Chara2", Screen());
         Assert.DoesNotContain("Ikada/Chara3", Screen());
-        Run("tap Go", "wait 0.5", "tap Chara3", "tap Chara1");
+        Run("tap Go", "tap Go", "wait 0.5", "tap Chara3", "tap Chara1");
         Assert.DoesNotContain("Ikada/Chara3", Screen());
         Assert.Contains("Ikada/Chara1", Screen());
     }

@@ -80,6 +80,11 @@ public class ViewSoundTests : GameTest
         Assert.Contains("[audio] stop 37\n[audio] stop 14\n[audio] oneshot 153 vol 0.8", Output);
         Assert.True(GameObject.Find("FullImgCanvas/Image").GetComponent<CameraScript>().shake_intensity > 0);
         Assert.NotNull(GameObject.Find("CameraObject/Main Camera").GetComponent<iTween>());
+        // The shake holds its event for its second, then the event ends.
+        Run("tap View/Lobby1(Clone)/EVENT_LOBBY_LIGHT");
+        Assert.DoesNotContain("非常灯が点いた", Screen());
+        Run("wait 1", "tap View/Lobby1(Clone)/EVENT_LOBBY_LIGHT", "wait 1");
+        Assert.Contains("Canvas/Message/Text \"非常灯が点いた\"", Screen());
     }
 
     [Fact]

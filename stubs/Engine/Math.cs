@@ -360,6 +360,7 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Abs(float f) { return Math.Abs(f); }
+        public static float DeltaAngle(float current, float target) { return ((target - current) % 360f + 540f) % 360f - 180f; }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
         /// <summary>Rounds half to even, as System.Math.Round does (and so Unity).</summary>
