@@ -13,8 +13,6 @@ public class TimerController : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		start_time = Time.time;
-
 		CalculateRocoveryTime ();
 
 		//一分ごとにプレイ時間を更新
