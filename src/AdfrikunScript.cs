@@ -47,7 +47,7 @@ public class AdfrikunScript : MonoBehaviour {
         
 
         // The close and not-displayed handlers look this object up by its exact name to remove it.
-        GameObject target = Instantiate(Resources.Load<GameObject>("Prefab/AdsBack"), Vector3.zero, Quaternion.identity) as  GameObject;
+        GameObject target = Instantiate(Resources.Load<GameObject>("Prefab/AdsBack"), Vector3.zero, Quaternion.identity);
         target.name ="AdsBack";
 
 		AdfurikunUtility auObject = GetComponent< AdfurikunUtility >();
@@ -64,7 +64,7 @@ public class AdfrikunScript : MonoBehaviour {
                 Destroy(GameObject.Find("AdsBack"));
             }
             SoundController.GetInstance().PlaySEWithVolume("28", 1);
-			GameObject black = Instantiate (Resources.Load<GameObject> ("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity) as GameObject ;
+			GameObject black = Instantiate (Resources.Load<GameObject> ("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity);
 			black.name ="BLACK_IN";
             // The 0.5-second delay gives the fade overlay time to show before the scene changes.
             Observable.Timer(TimeSpan.FromSeconds(0.5)).Subscribe(_ =>
@@ -94,7 +94,7 @@ public class AdfrikunScript : MonoBehaviour {
                 Destroy(GameObject.Find("AdsBack"));
             }
             SoundController.GetInstance().PlaySEWithVolume("28", 1);
-			GameObject black = Instantiate (Resources.Load<GameObject> ("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity) as GameObject ;
+			GameObject black = Instantiate (Resources.Load<GameObject> ("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity);
 			black.name ="BLACK_IN";
 			Observable.Timer(TimeSpan.FromSeconds(0.5)).Subscribe(_ =>
 			                                                      {

@@ -23,7 +23,7 @@ public class ArchiveDetailScript : MonoBehaviour {
 	public void SetText(string text){
 		if (text.Contains(",")) {
 			PageBtn.SetActive(true);
-			text_array = text.ToString().Split(new string[] {",\n"},System.StringSplitOptions.None);
+			text_array = text.Split(new string[] {",\n"},System.StringSplitOptions.None);
 			max_page = text_array.Length;
 			// page is not reset here, so calling SetText again keeps the current page index.
 			PageBtn.GetComponentInChildren<Text>().text = (page+1).ToString() + "/" + max_page.ToString();

@@ -31,7 +31,7 @@ public class ArchiveScript : MonoBehaviour {
 				continue;
 			}
 
-			GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/ArchiveName"),new Vector3(0f,0f,0f), Quaternion.identity );
+			GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/ArchiveName"),new Vector3(0f,0f,0f), Quaternion.identity );
 			obj.transform.SetParent(Content.transform, false);
 			if( GameData.GetInstance().GetArchive(key) ){
 				obj.GetComponentInChildren<Text>().text = dic[key].archive_title;
@@ -65,12 +65,12 @@ public class ArchiveScript : MonoBehaviour {
 
 		//アルバム
 		if( archive_name.Equals("archive_album") ){
-			GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/ALBUM"),new Vector3(0f,0f,0f), Quaternion.identity );
+			GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/ALBUM"),new Vector3(0f,0f,0f), Quaternion.identity );
 			obj.transform.SetParent(transform, false);
 		}else
 		//テキスト
 		if( dic[archive_name].archive_format.Equals("TEXT") ){
-			GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/ArchiveTextDetail"),new Vector3(0f,0f,0f), Quaternion.identity );
+			GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/ArchiveTextDetail"),new Vector3(0f,0f,0f), Quaternion.identity );
 			obj.transform.SetParent(transform, false);
 
 			Sprite[] actorSprites = Resources.LoadAll<Sprite>("img/item/Archive");
@@ -81,7 +81,7 @@ public class ArchiveScript : MonoBehaviour {
 		}else
 		//画像
 		if( dic[archive_name].archive_format.Equals("IMAGE") ){
-			GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/ArchiveImageDetail"),new Vector3(0f,0f,0f), Quaternion.identity );
+			GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/ArchiveImageDetail"),new Vector3(0f,0f,0f), Quaternion.identity );
 			obj.transform.SetParent(transform, false);
 
 			Sprite[] actorSprites = Resources.LoadAll<Sprite>("img/item/Archive");

@@ -23,7 +23,7 @@ public class DbgScript : MonoBehaviour
 
         foreach (var key in scene_dictionary.Keys)
         {
-            RectTransform listbtn = Instantiate(prefab) as RectTransform;
+            RectTransform listbtn = Instantiate(prefab);
 
             listbtn.SetParent(scroll.transform.FindChild("Content").transform, false);
 

@@ -154,7 +154,7 @@ public class EventController : CommonController {
 			} else {
 				///ルームネーム表記
 				var pref1 = Resources.Load<GameObject>("Prefab/RoomName");
-				GameObject instance1 = Instantiate(pref1,Vector3.zero,Quaternion.identity) as GameObject;
+				GameObject instance1 = Instantiate(pref1,Vector3.zero,Quaternion.identity);
 				instance1.transform.SetParent(GameObject.Find("Canvas").transform, false);
 				instance1.transform.SetAsFirstSibling ();
 				instance1.GetComponentInChildren<Text>().text = dic[GameData.GetInstance().SceneString].room_name;
@@ -535,7 +535,7 @@ public class EventController : CommonController {
 			return;
 		}
 		
-		GameObject instance = Instantiate(prefab,Vector3.zero,Quaternion.identity) as GameObject;
+		GameObject instance = Instantiate(prefab,Vector3.zero,Quaternion.identity);
 		
 		instance.name = prefab_name;
 
@@ -571,7 +571,7 @@ public class EventController : CommonController {
 		msg_remaining_sec = -1;
 		Item.SetActive(false);
 
-		string[] prams = all_pram.ToString().Split(',');	//余計なスペースも消しておく
+		string[] prams = all_pram.Split(',');	//余計なスペースも消しておく
 		List<string> param1 = new List<string>();
 		param1.AddRange(prams);
 
@@ -581,7 +581,7 @@ public class EventController : CommonController {
 		} else {
 		
 			//まずはプレハブを全削除
-			FullImgObj.gameObject.BroadcastMessage("EndEventInDestoryPrefabOnly",SendMessageOptions.DontRequireReceiver );
+			FullImgObj.BroadcastMessage("EndEventInDestoryPrefabOnly",SendMessageOptions.DontRequireReceiver );
 		}
 
 
@@ -842,7 +842,7 @@ public class EventController : CommonController {
 		
 		
 		var pref = Resources.Load<GameObject>("Prefab/Common/FADE_IN");
-		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity) as GameObject;
+		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity);
 		
 		instance.name = "FADE_IN";
 		
@@ -854,7 +854,7 @@ public class EventController : CommonController {
 		
 		
 		var pref = Resources.Load<GameObject>("Prefab/Common/FADE_OUT_NOT_DELETE");
-		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity) as GameObject;
+		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity);
 		
 		instance.name = "FADE_OUT";
 		
@@ -1070,7 +1070,7 @@ public class EventController : CommonController {
 	//オブジェクトのスプライトを変更する
 	private void SetObjectTexture(string object_name , string texture_info) {
 		
-		string[] sprite_info = texture_info.ToString().Split(',');	//余計なスペースも消しておく
+		string[] sprite_info = texture_info.Split(',');	//余計なスペースも消しておく
 		
 		
 		Sprite[] sprites = Resources.LoadAll<Sprite> ("Event/" + sprite_info [0]);
@@ -1253,7 +1253,7 @@ public class EventController : CommonController {
 
 		
 		var pref = Resources.Load<GameObject>("Prefab/Common/PREFAB_BLIND_FOLD");
-		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity) as GameObject;
+		GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity);
 		
 		instance.name = "PREFAB_BLIND_FOLD";
 
@@ -1348,7 +1348,7 @@ public class EventController : CommonController {
 			return;
 		}
 
-		string[] param1 = all_chabge_prefab_no.ToString ().Split (',');
+		string[] param1 = all_chabge_prefab_no.Split (',');
 		List<string> target = new List<string> ();
 		target.AddRange (param1);
 
@@ -1371,7 +1371,7 @@ public class EventController : CommonController {
 			return;
 		}
 
-		string[] param1 = all_chabge_prefab_no.ToString ().Split (',');
+		string[] param1 = all_chabge_prefab_no.Split (',');
 		List<string> target = new List<string> ();
 		target.AddRange (param1);
 		foreach(string key in target) {

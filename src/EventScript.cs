@@ -172,8 +172,7 @@ public class EventScript : MonoBehaviour{
                                 Resources.Load<GameObject>("Prefab/BLACK"),
                                 Vector3.zero, 
                                 Quaternion.identity
-                                )
-                                as GameObject;
+                                );
             //オブジェクト名セット
             o.name = "BLACK";
 
@@ -192,8 +191,7 @@ public class EventScript : MonoBehaviour{
                                 Resources.Load<GameObject>("Prefab/Common/FADE_OUT_IN"),
                                 Vector3.zero, 
                                 Quaternion.identity
-                                )
-                                as GameObject;
+                                );
             //オブジェクト名セット
             o.name = "FADE_OUT_IN";
 
@@ -214,8 +212,7 @@ public class EventScript : MonoBehaviour{
                                 Resources.Load<GameObject>("Prefab/Common/FADE_IN"),
                                 Vector3.zero, 
                                 Quaternion.identity
-                                )
-                                as GameObject;
+                                );
             //オブジェクト名セット
             o.name = "BLACK_FADE";
 
@@ -236,8 +233,7 @@ public class EventScript : MonoBehaviour{
                                 Resources.Load<GameObject>("Prefab/Common/FADE_OUT_NOT_DELETE"),
                                 Vector3.zero,
                                 Quaternion.identity
-                                )
-                                as GameObject;
+                                );
             //オブジェクト名セット
             o.name = "FADE_OUT_NOT_DELETE";
 
@@ -342,8 +338,7 @@ public class EventScript : MonoBehaviour{
                                 Resources.Load<GameObject>("Prefab/PREFAB_BLACK"),
                                 Vector3.zero,
                                 Quaternion.identity
-                                )
-                                as GameObject;
+                                );
             //オブジェクト名セット
             o.name = "PREFAB_BLACK";
             PushDisplay();
@@ -378,8 +373,7 @@ public class EventScript : MonoBehaviour{
                 Resources.Load<GameObject>("Prefab/" + place +"/" +  event_dic[event_context_no].content),
                 Vector3.zero,
                 Quaternion.identity
-                )
-                as GameObject;
+                );
 
             //自分自身に名前をセット
             o.name = event_dic[event_context_no].content;
@@ -521,7 +515,7 @@ public class EventScript : MonoBehaviour{
             String[] array = new String[ac_dic.Keys.Count];
             ac_dic.Keys.CopyTo(array, 0);
             int rand = UnityEngine.Random.Range(0, array.Count());
-            Recode.transform.FindChild("HintTitle").GetComponent<Text>().text = "達成への道 その" + array[rand].ToString();
+            Recode.transform.FindChild("HintTitle").GetComponent<Text>().text = "達成への道 その" + array[rand];
             Recode.transform.FindChild("Hint").GetComponent<Text>().text = ac_dic[array[rand]];
         }
         else
@@ -535,8 +529,7 @@ public class EventScript : MonoBehaviour{
 	{
 		//タイトルに戻るかどうか確認
 		UnityEngine.GameObject gameObject = 
-            Instantiate(Resources.Load<UnityEngine.GameObject>("Prefab/Title/ShareEDPop"), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity)
-                as UnityEngine.GameObject;
+            Instantiate(Resources.Load<UnityEngine.GameObject>("Prefab/Title/ShareEDPop"), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
 		//オブジェクト名セット
 		gameObject.name = "ShareEDPop";
 		gameObject.transform.SetParent(transform, false);

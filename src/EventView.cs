@@ -289,7 +289,7 @@ public class EventView : MonoBehaviour {
             {
                 GetComponent<TouchScript.Gestures.TapGesture>().Tapped -= TouchEvent;
                 GameObject copy = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA_3D"),
-                    Vector3.zero, Quaternion.identity) as GameObject;
+                    Vector3.zero, Quaternion.identity);
                 copy.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 
                 GameData.GetInstance().SetEventFlg(transform.name);
@@ -418,7 +418,7 @@ public class EventView : MonoBehaviour {
         }
 
         GameObject copy = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA"),
-                Vector3.zero, Quaternion.identity) as GameObject;
+                Vector3.zero, Quaternion.identity);
         copy.transform.SetParent(transform, false);
         GameData.GetInstance().SetEventFlg(transform.name);
 

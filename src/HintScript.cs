@@ -88,7 +88,7 @@ public class HintScript : MonoBehaviour {
                 }
 
                 GameObject copy = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintTitle"),
-                    Vector3.zero, Quaternion.identity) as GameObject;
+                    Vector3.zero, Quaternion.identity);
                 copy.transform.SetParent(transform.FindChild("List/HintList/Content"), false);
                 copy.name = key;
                 copy.GetComponent<HintTitleScript>().SetInfo(key);
@@ -175,7 +175,7 @@ public class HintScript : MonoBehaviour {
     public void CloseDetail()
     {
         ListObject.SetActive(true);
-        ListObject.gameObject.BroadcastMessage("UpdateBack", SendMessageOptions.DontRequireReceiver);
+        ListObject.BroadcastMessage("UpdateBack", SendMessageOptions.DontRequireReceiver);
         ContentObject.SetActive(false);
     }
 

@@ -58,38 +58,38 @@ public class InSphareController : CommonController {
 	{
 		if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("Garden")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_garden_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_garden_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("HospitalRoom")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_examinationroom_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_examinationroom_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("ExaminationRoom")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_examinationroom_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_examinationroom_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("StaffRoom")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_staffroom_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_staffroom_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("Lobby")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_lobby_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_lobby_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("Mortuary")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_examinationroom_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_examinationroom_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("WC")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_wc_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_wc_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("OpeRoom")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_wc_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_wc_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("Living")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
-			anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_staffroom_sphere_in")) as RuntimeAnimatorController;
+			anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_staffroom_sphere_in"));
 		} else if (GameData.GetInstance ().GetNowPlaceKey ().Equals ("Study")) {
 			Animator anim = Sphare.GetComponent<Animator> ();
 			if (GameData.GetInstance().SceneString.Equals("SCENE_STUDY_EXORCISM") && GameData.GetInstance().GetEventFlg("FLG_STUDY_EXORCISM_INIT"))
 			{
-				anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_study_sphere_in")) as RuntimeAnimatorController;
+				anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_study_sphere_in"));
 			}else{
-				anim.runtimeAnimatorController =  UnityEngine.Object.Instantiate( Resources.Load ("Anim/AnimC_staffroom_sphere_in")) as RuntimeAnimatorController;
+				anim.runtimeAnimatorController =  Instantiate( Resources.Load<RuntimeAnimatorController> ("Anim/AnimC_staffroom_sphere_in"));
 			}
 		}
 	}
@@ -105,7 +105,7 @@ public class InSphareController : CommonController {
 				string key = "Background/" + GameData.GetInstance().GetNowPlaceKey() + "/In/" + str_num;
 				Material[]  materials = new Material[1];
 				materials[0] = new Material( material_shader );
-				materials[0].mainTexture = Resources.Load ( key ) as Texture; 
+				materials[0].mainTexture = Resources.Load<Texture> ( key ); 
 				prefab_dic [int_num].GetComponent<Renderer> ().materials = materials;
 				prefab_dic [int_num].SetActive (true);
 			}

@@ -42,7 +42,7 @@ public class ItemScript : MonoBehaviour {
 		foreach (String key in GameData.GetInstance().GetItemDic().Keys) {
 			if (GameData.GetInstance ().GetItemDic () [key]) {
 				
-				GameObject Icon = Instantiate (Resources.Load<GameObject> ("Prefab/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject Icon = Instantiate (Resources.Load<GameObject> ("Prefab/ItemIcon"), Vector3.zero, Quaternion.identity);
 				Icon.transform.SetParent (ItemListBack.transform, false);
 
 				Sprite[] SpriteArray = Resources.LoadAll <Sprite> ("img/item/item");

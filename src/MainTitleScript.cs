@@ -18,14 +18,14 @@ public class MainTitleScript : MonoBehaviour {
 
 	public void PushNewGame()
 	{
-        GameObject newgame = Instantiate(Resources.Load<GameObject>("Prefab/Title/NewGamePop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject newgame = Instantiate(Resources.Load<GameObject>("Prefab/Title/NewGamePop"), Vector3.zero, Quaternion.identity);
         newgame.name = "NewGamePop";
         newgame.transform.SetParent(transform, false);
     }
 
     public void PushConfig()
     {
-        GameObject config = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject config = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity);
         config.transform.SetParent(transform, false);
         config.name = "ConfigPop";
     }
@@ -45,7 +45,7 @@ public class MainTitleScript : MonoBehaviour {
 
 	public void PushShare()
 	{
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity);
 		popup.name = "SharePop";
         popup.transform.SetParent(transform, false);
 	}

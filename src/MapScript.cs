@@ -16,7 +16,7 @@ public class MapScript : MonoBehaviour
     {
         // 現在の場所のマップを表示する
         string str = GameData.GetInstance().GetNowMapFloor();
-        GameObject map_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject map_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity);
         map_obj.transform.SetParent(this.transform, false);
         map_obj.name = "MAP_" + str;
 
@@ -103,7 +103,7 @@ public class MapScript : MonoBehaviour
         // 表示されるマップをF1→F2→B1→F1の順で表示させる
         string str = GetFloorString();
 
-        GameObject map_floor_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject map_floor_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity);
         map_floor_obj.transform.SetParent(this.transform, false);
         map_floor_obj.name = "MAP_" + str;
 
@@ -131,7 +131,7 @@ public class MapScript : MonoBehaviour
                 {
                     if (!GameData.GetInstance().GetEventFlg("FLG_OPEN_HOUSE_DOOR"))
                     {
-                        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Common/FADE_OUT_NOT_DELETE"), Vector3.zero, Quaternion.identity);
                         obj.name = "BLACK_IN";
 
                         Observable.Timer(TimeSpan.FromSeconds(0.5f)).Subscribe(

@@ -62,7 +62,7 @@ public class OverTheRiverGameScript : MonoBehaviour
 
     private void ReCreateObject()
     {
-        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/HospitalRoom/PREFAB_OVER_RIVER_GAME"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/HospitalRoom/PREFAB_OVER_RIVER_GAME"), Vector3.zero, Quaternion.identity);
         obj.name = "PREFAB_OVER_RIVER_GAME";
         obj.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
         isGameDisplay = false;

@@ -103,7 +103,7 @@ public class RotateCamera : MonoBehaviour
 					peopleShadowTimer =-1;
 					//位置調整してTextをテキストを出す
 					isShadow = true;
-					var peopleShowdow = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_PEOPLE_SHADOW"), Vector3.zero, Quaternion.identity) as GameObject ;
+					var peopleShowdow = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_PEOPLE_SHADOW"), Vector3.zero, Quaternion.identity);
 					peopleShowdow.name="PREFAB_PEOPLE_SHADOW";
 
 					GameData.GetInstance().SetEventFlg("FLG_PEOPLE_SHADOW");
@@ -138,7 +138,7 @@ public class RotateCamera : MonoBehaviour
 						// isGhost is never cleared in this class, so at most one ghost spawns per
 						// component.
 						isGhost = true;	
-						var ghost = Instantiate (Left, Vector3.zero, Quaternion.identity) as GameObject ;
+						var ghost = Instantiate (Left, Vector3.zero, Quaternion.identity);
 						ghost.name="GHOST_LEFT";
 						GameData.GetInstance ().SetEventFlg ("FLG_ROTATE_GHOST");
 					}
@@ -157,7 +157,7 @@ public class RotateCamera : MonoBehaviour
 
 					if (lastRotY > angles.eulerAngles.y) {
 						isGhost = true;	
-						var ghost = Instantiate (Right, Vector3.zero, Quaternion.identity) as GameObject ;
+						var ghost = Instantiate (Right, Vector3.zero, Quaternion.identity);
 						ghost.name="GHOST_RIGHT";
 						GameData.GetInstance ().SetEventFlg ("FLG_ROTATE_GHOST");
 					}

@@ -12,7 +12,7 @@ public class ShareEDScript : MonoBehaviour
         if (flg)
         {
 
-            GameObject shareGameObj = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject shareGameObj = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity);
             shareGameObj.name = "SharePop";
             shareGameObj.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
 

@@ -23,7 +23,7 @@ public class ShareScript : MonoBehaviour
                 catch { }
             }
         }
-        Texture2D snap = Resources.Load("Twitter/image") as Texture2D;
+        Texture2D snap = Resources.Load<Texture2D>("Twitter/image");
         byte[] readBinary = snap.EncodeToJPG();
         System.IO.File.WriteAllBytes(Application.persistentDataPath + "/image.jpg", readBinary);
     }

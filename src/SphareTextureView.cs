@@ -59,7 +59,7 @@ public class SphareTextureView : CommonController {
 			string path = "Background/" + GameData.GetInstance().GetNowPlaceKey() + "/" + i + "/" + prefab_no + "_" + i;
 
 			if(null != Resources.Load(path)) {
-				GetComponent<Renderer>().material.mainTexture = Resources.Load(path) as Texture;
+				GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>(path);
 
 				return;
 			}
@@ -71,7 +71,7 @@ public class SphareTextureView : CommonController {
 		string path = "Background/" + GameData.GetInstance().GetNowPlaceKey() + "/" + scene_no + "/" + prefab_no + "_" + scene_no;
 
 		if(null != Resources.Load(path)) {
-			GetComponent<Renderer>().material.mainTexture = Resources.Load(path) as Texture;
+			GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>(path);
 
 			return;
 		}
@@ -100,7 +100,7 @@ public class SphareTextureView : CommonController {
 
 			materials[0] = new Material(material_shader);
 			materials[0].color = tmpMaterial.color;
-			materials[0].mainTexture = Resources.Load(path) as Texture;
+			materials[0].mainTexture = Resources.Load<Texture>(path);
 
 			GetComponent<Renderer>().materials = materials;
 

@@ -38,7 +38,7 @@ public class TitleController : MonoBehaviour {
 		//起動直後
 		else { 
 			//Attentionの表示
-			GameObject Attention = Instantiate( Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity ) as GameObject;
+			GameObject Attention = Instantiate( Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity );
 			Attention.name = "Attention";
 			//タップさせない
 			GameData.GetInstance().CanTouchFlg = false;
@@ -81,27 +81,27 @@ public class TitleController : MonoBehaviour {
 				GameObject.Find ("View").SetActive (false);
 			}
 			Sprite[] loadSprites = Resources.LoadAll<Sprite> ("Background/Background");
-			FullImage.transform.FindChild ("Image").GetComponent<Image> ().sprite = Array.Find<Sprite> (loadSprites, sprite => sprite.name.Equals ((string)scene_dic [GameData.GetInstance ().SceneString].texture_info));
+			FullImage.transform.FindChild ("Image").GetComponent<Image> ().sprite = Array.Find<Sprite> (loadSprites, sprite => sprite.name.Equals (scene_dic [GameData.GetInstance ().SceneString].texture_info));
 			FullImage.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
 			//Touchプレハブが設定されていたら配置
 			if (string.Empty != scene_dic [GameData.GetInstance ().SceneString].touch_prefab) {
-				GameObject touch_obj = Instantiate (Resources.Load<GameObject> ("Prefab/Touch/" + scene_dic [GameData.GetInstance ().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject touch_obj = Instantiate (Resources.Load<GameObject> ("Prefab/Touch/" + scene_dic [GameData.GetInstance ().SceneString].touch_prefab), Vector3.zero, Quaternion.identity);
 				touch_obj.transform.SetParent (FullImage.transform, false);
 				touch_obj.transform.SetSiblingIndex(1);
 			}
 			//そうでなければ球体
 		} else {
 			//カメラ設定
-			GameObject.Find ("CameraObject/Main Camera").GetComponent<Camera> ().fieldOfView = (float)scene_dic [GameData.GetInstance ().SceneString].camera_fov;
-			GameObject.Find ("CameraObject").transform.eulerAngles = new Vector3 (0, (float)scene_dic [GameData.GetInstance ().SceneString].camera_rotate, 0);
+			GameObject.Find ("CameraObject/Main Camera").GetComponent<Camera> ().fieldOfView = scene_dic [GameData.GetInstance ().SceneString].camera_fov;
+			GameObject.Find ("CameraObject").transform.eulerAngles = new Vector3 (0, scene_dic [GameData.GetInstance ().SceneString].camera_rotate, 0);
 			//球体
 			GameObject.Find ("View/Sphere").BroadcastMessage ("SetSceneTexture",SendMessageOptions.DontRequireReceiver);
 			//画像表示
 			FullImage.transform.FindChild ("Image").GetComponent<Image> ().enabled = false;
 			//Touchプレハブが設定されていたら配置
 			if (string.Empty != scene_dic [GameData.GetInstance ().SceneString].touch_prefab) {
-				GameObject touch_obj = Instantiate (Resources.Load<GameObject> ("Prefab/Touch/" + scene_dic [GameData.GetInstance ().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject touch_obj = Instantiate (Resources.Load<GameObject> ("Prefab/Touch/" + scene_dic [GameData.GetInstance ().SceneString].touch_prefab), Vector3.zero, Quaternion.identity);
 				touch_obj.transform.SetParent (GameObject.Find( "View").transform, false);
 			}
 		}
@@ -114,7 +114,7 @@ public class TitleController : MonoBehaviour {
 	private void TransformTitleMain()
 	{		
 		//FADE_IN
-		GameObject fade_in = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_IN"), Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject fade_in = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_IN"), Vector3.zero, Quaternion.identity );
 
 		//googleplay系の設定
 		if (!IsInitialized) {
@@ -148,9 +148,9 @@ public class TitleController : MonoBehaviour {
 	/// </summary>
 	private void DisplayTitleMain()
 	{
-		GameObject fade_out = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_OUT"), Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject fade_out = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_OUT"), Vector3.zero, Quaternion.identity );
 		//Title_Mainの表示
-		GameObject title_main = Instantiate( Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject title_main = Instantiate( Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity );
 		title_main.name = "TitleMain";
 		//Attentionのコンポーネントを破棄
 		Destroy (GameObject.Find ("Attention"));

@@ -27,7 +27,7 @@ public class TouchEffect : MonoBehaviour {
 		Vector3 tapPosition = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(gesture.ScreenPosition.x, gesture.ScreenPosition.y, 5f));
 
 		// オブジェクト生成 タッチポイントに生成
-		GameObject inst = (GameObject)Instantiate(Effect01, tapPosition, Quaternion.identity);
+		GameObject inst = Instantiate(Effect01, tapPosition, Quaternion.identity);
 
 		// 指定した時間のあとに削除
 		Destroy(inst, 0.4f);

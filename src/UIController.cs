@@ -144,7 +144,7 @@ public class UIController : MonoBehaviour
         }
 		used_item = GameData.GetInstance().SetItem;
 
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/ItemPop"), Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/ItemPop"), Vector3.zero, Quaternion.identity);
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_ITEM;
         obj.transform.SetSiblingIndex(2);
@@ -153,7 +153,7 @@ public class UIController : MonoBehaviour
             bool ag = UnityEngine.Random.Range(0, 100) < 1;
             if (ag)
             {
-                var ghost = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_ITEM_POP_GHOST"), Vector3.zero, Quaternion.identity);
+                var ghost = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_ITEM_POP_GHOST"), Vector3.zero, Quaternion.identity);
                 ghost.transform.SetParent(this.transform.FindChild(BTN_ITEM), false);
                 ghost.name = "PREFAB_ITEM_POP_GHOST";
                 ghost.transform.SetSiblingIndex(1);
@@ -177,7 +177,7 @@ public class UIController : MonoBehaviour
         }
 
 		GameData.GetInstance ().CanTouchFlg = false;
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/ArchivePop"), Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/ArchivePop"), Vector3.zero, Quaternion.identity);
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_ARCHIVE;
         obj.transform.SetSiblingIndex(2);
@@ -212,7 +212,7 @@ public class UIController : MonoBehaviour
 		MapButton.RemoveComponent<Blinker> ();
 		var anim = MapButton.GetComponent<Animator> ();
 		anim.enabled = true;
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity);
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_MAP;
         obj.transform.SetSiblingIndex(2);
@@ -235,7 +235,7 @@ public class UIController : MonoBehaviour
 
 		GameData.GetInstance ().CanTouchFlg = false;
 
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_HINT;
         obj.transform.SetSiblingIndex(2);
@@ -259,7 +259,7 @@ public class UIController : MonoBehaviour
 
 		GameData.GetInstance ().CanTouchFlg = false;
 
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity);
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_CONFIG;
         obj.transform.SetSiblingIndex(2);
@@ -305,7 +305,7 @@ public class UIController : MonoBehaviour
         {
             foreach (string event_info in GameData.GetInstance().GetItemUseEvent(GameData.GetInstance().SetItem))
             {
-                string[] current_key_info = event_info.ToString().Split('+');
+                string[] current_key_info = event_info.Split('+');
 
                 if (current_key_info.Length < 2)
                     continue;
@@ -326,7 +326,7 @@ public class UIController : MonoBehaviour
 		{
 			foreach (string event_info in GameData.GetInstance().GetItemUseEvent(used_item))
 			{
-				string[] current_key_info = event_info.ToString().Split('+');
+				string[] current_key_info = event_info.Split('+');
 
 				if (current_key_info.Length < 2)
 					continue;
@@ -446,7 +446,7 @@ public class UIController : MonoBehaviour
 
         if(GameData.GetInstance().IsDisplayAdsPop)
         {
-            var obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/AdsPop"), Vector3.zero, Quaternion.identity);
+            var obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/AdsPop"), Vector3.zero, Quaternion.identity);
             obj.transform.SetParent(this.transform, false);
 
             GameData.GetInstance().IsDisplayAdsPop = false;
@@ -466,7 +466,7 @@ public class UIController : MonoBehaviour
 
 		GameData.GetInstance ().CanTouchFlg = false;
 
-		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
+		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
 		obj.transform.SetParent(this.transform, false);
 		obj.name = BTN_HINT;
 		obj.transform.SetSiblingIndex(2);
