@@ -367,9 +367,8 @@ public class EventScript : MonoBehaviour{
             //現在の場所
             string place = GameData.GetInstance().GetNowPlaceKey();
             //プレハブを読み込み
-            GameObject o = null;
             Debug.Log(place + " " + event_dic[event_context_no].content);
-            o = Instantiate(
+            GameObject o = Instantiate(
                 Resources.Load<GameObject>("Prefab/" + place +"/" +  event_dic[event_context_no].content),
                 Vector3.zero,
                 Quaternion.identity
@@ -487,8 +486,7 @@ public class EventScript : MonoBehaviour{
                 GameObject.Find("GAv4").GetComponent<AnalyticsManager>().SendAchievement(key);
                 try
                 {
-                    int tmp = int.Parse(deta_dic[key].point);
-                    point += tmp;
+                    point += int.Parse(deta_dic[key].point);
                 }
                 catch
                 {

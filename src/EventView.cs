@@ -22,8 +22,6 @@ public class EventView : MonoBehaviour {
 
         if (0 != canTouchSec)
         {
-            IDisposable
-            disposable =
             Observable.Timer(TimeSpan.FromSeconds(canTouchSec))
             .Subscribe(_ => {
                 NotTouchSet();
@@ -290,7 +288,7 @@ public class EventView : MonoBehaviour {
                 GetComponent<TouchScript.Gestures.TapGesture>().Tapped -= TouchEvent;
                 GameObject copy = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA_3D"),
                     Vector3.zero, Quaternion.identity);
-                copy.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                copy.transform.position = transform.position;
 
                 GameData.GetInstance().SetEventFlg(transform.name);
                 GameObject.Find("Manager").GetComponent<EventController>().SetEvent(transform.name, true);

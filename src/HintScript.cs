@@ -36,9 +36,7 @@ public class HintScript : MonoBehaviour {
         Dictionary<string, HintData.Param> hint_dic = GameData.GetInstance().GetHintDic();
         int hint_count = 0;
 
-        IDisposable
-        disposable_ads =
-            GameData.GetInstance().ObserveEveryValueChanged(x => x.IsDisplayAds).Subscribe(_ => {
+        GameData.GetInstance().ObserveEveryValueChanged(x => x.IsDisplayAds).Subscribe(_ => {
                 if(GameData.GetInstance().IsDisplayAds)
                 {
                     AdsObject.SetActive(true);
@@ -46,8 +44,7 @@ public class HintScript : MonoBehaviour {
                 else
                 {
                     AdsObject.SetActive(false);
-                }});
-        disposable_ads.AddTo(this);
+                }}).AddTo(this);
 
         foreach (string key in hint_dic.Keys)
         {

@@ -63,10 +63,6 @@ public class RotateCamera : MonoBehaviour
 	{
 		Quaternion rot = transform.rotation;
 
-		float speedModifier;
-
-		speedModifier = 1;
-			
 		float lastRotY = rot.eulerAngles.y;
 
 		//transform.rotationに合成するQuaternion

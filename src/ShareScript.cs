@@ -17,8 +17,7 @@ public class ShareScript : MonoBehaviour
             {
                 try
                 {
-                    int add_point = int.Parse(dic[key].point);
-                    point += add_point;
+                    point += int.Parse(dic[key].point);
                 }
                 catch { }
             }

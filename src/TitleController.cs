@@ -17,9 +17,6 @@ public class TitleController : MonoBehaviour {
 	[SerializeField]
 	private GameObject GameManager;
 
-	static TitleController ()
-	{
-	}
 	// Use this for initialization
 	void Start () {
 		
@@ -114,7 +111,7 @@ public class TitleController : MonoBehaviour {
 	private void TransformTitleMain()
 	{		
 		//FADE_IN
-		GameObject fade_in = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_IN"), Vector3.zero, Quaternion.identity );
+		Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_IN"), Vector3.zero, Quaternion.identity );
 
 		//googleplay系の設定
 		if (!IsInitialized) {
@@ -148,7 +145,7 @@ public class TitleController : MonoBehaviour {
 	/// </summary>
 	private void DisplayTitleMain()
 	{
-		GameObject fade_out = Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_OUT"), Vector3.zero, Quaternion.identity );
+		Instantiate( Resources.Load<GameObject>("Prefab/Common/FADE_OUT"), Vector3.zero, Quaternion.identity );
 		//Title_Mainの表示
 		GameObject title_main = Instantiate( Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity );
 		title_main.name = "TitleMain";

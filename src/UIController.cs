@@ -148,7 +148,7 @@ public class UIController : MonoBehaviour
         obj.transform.SetParent(this.transform, false);
         obj.name = BTN_ITEM;
         obj.transform.SetSiblingIndex(2);
-        if (null == OpenPopup && null == OpenPopup)
+        if (null == OpenPopup)
         {
             bool ag = UnityEngine.Random.Range(0, 100) < 1;
             if (ag)
@@ -205,8 +205,6 @@ public class UIController : MonoBehaviour
             ClosePopup();
             return;
         }
-
-        GameData.GetInstance().CanTouchFlg = false;
 
 		GameData.GetInstance ().CanTouchFlg = false;
 		MapButton.RemoveComponent<Blinker> ();
