@@ -32,6 +32,6 @@ public class DbgListBtn : MonoBehaviour
 			}
 		}
 		SoundController.GetInstance().StopEnvironmentalBGM();
-        GlobalObject.LoadLevelWithString("Game","game");
+        GlobalObject.LoadLevelWithString(define.SCENE_NAME_GAME, define.SCENE_OPT_GAME);
     }
 }

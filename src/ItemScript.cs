@@ -214,7 +214,7 @@ public class ItemScript : MonoBehaviour {
                         GameObject.Find("Manager").GetComponent<EventController>().StartEvent();
                     }
 
-                    SoundController.GetInstance().PlaySEWithVolume ("113", 1f);
+                    SoundController.GetInstance().PlaySEWithVolume (define.GET_ITEM_SOUND_NO, 1f);
                     MatchDetail.SetActive(false);
                     ItemBtn.SetActive(false);
                     Sprite[] SpriteArray = Resources.LoadAll<Sprite> ("img/item/item");

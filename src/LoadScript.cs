@@ -5,6 +5,6 @@ public class LoadScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		GameData.GetInstance ().CanPushUIFlg = true;
-		GlobalObject.LoadLevelWithString ("Game", "title");
+		GlobalObject.LoadLevelWithString (define.SCENE_NAME_GAME, "title");
 	}
 }

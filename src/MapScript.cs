@@ -40,14 +40,14 @@ public class MapScript : MonoBehaviour
         Destroy(this.transform.FindChild("MAP_" + GetFloorString()).gameObject);
 
         --now_floor_num;
-        if (now_floor_num < 0) {
+        if (now_floor_num < B1) {
             if (GameData.GetInstance().GetEventFlg("FLG_LOBBY_OPEN_DOOR"))
             {
-                now_floor_num = 3;
+                now_floor_num = OUTSIDE;
             }
             else
             {
-                now_floor_num = 2;
+                now_floor_num = F2;
             }
         }
 
@@ -62,15 +62,15 @@ public class MapScript : MonoBehaviour
         ++now_floor_num;
         if (GameData.GetInstance().GetEventFlg("FLG_LOBBY_OPEN_DOOR"))
         {
-            if (3 < now_floor_num)
+            if (OUTSIDE < now_floor_num)
             {
-                now_floor_num = 0;
+                now_floor_num = B1;
             }
         }
         else {
-            if (2 < now_floor_num)
+            if (F2 < now_floor_num)
             {
-                now_floor_num = 0;
+                now_floor_num = B1;
             }
         }
 
@@ -159,7 +159,7 @@ public class MapScript : MonoBehaviour
         SoundController.GetInstance().PlaySEWithVolume("28", 1.0f);
 
         GameData.GetInstance().SceneString = scene_name;
-        GlobalObject.LoadLevelWithString(define.SCENE_NAME_GAME, "game");
+        GlobalObject.LoadLevelWithString(define.SCENE_NAME_GAME, define.SCENE_OPT_GAME);
     }
 
     public void CloseMapPopup() {

@@ -23,7 +23,7 @@ public class TitleController : MonoBehaviour {
 		SetBackground ();
 		string baseScene = GlobalObject.getInstance ().StringParam;
 		//ゲーム開始
-		if (baseScene.Equals ("game") ) {
+		if (baseScene.Equals (define.SCENE_OPT_GAME) ) {
 			ActiveGameManager();
 		}//タイトルに戻る
 		else if(baseScene.Equals ("title")) {
