@@ -5,7 +5,7 @@ public class ArchiveNameScript : MonoBehaviour {
 	public void PushArchiveName(){
 		// The button's GameObject name is the archive key passed on, so each button must be named
 		// after its entry.
-		GameObject.Find("Canvas/ArchivePop").GetComponent<ArchiveScript>().SelectAechive(transform.name);
+		GameObject.Find("Canvas/ArchivePop").GetComponent<ArchiveScript>().SelectArchive(transform.name);
 	}
 	
 	/// <summary>

@@ -55,7 +55,7 @@ public class ArchiveScript : MonoBehaviour {
 	/// 開いたアーカイブファイルを選択
 	/// </summary>
 	/// <param name="archive_name">Archive name.</param>
-	public void SelectAechive( string archive_name ){
+	public void SelectArchive( string archive_name ){
 		ArchiveList.SetActive(false);
 		CloseBtn.SetActive(false);
 		GameData.GetInstance().SetReadFile(archive_name);

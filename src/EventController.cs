@@ -107,7 +107,7 @@ public class EventController : CommonController {
 		UIController ui = GameObject.Find ("Canvas").GetComponent<UIController> ();
 		ui.SetUserItemIcon ();
 
-		SetScnene ();
+		SetScene ();
 		RandomEvent();
 
 		Resources.Load<GameObject>("Prefab/StaffRoom/PREFAB_OPEN_UNDER_BED_DRAW_CARDBORD");
@@ -120,7 +120,7 @@ public class EventController : CommonController {
 
 	}
 
-	private void SetScnene() {
+	private void SetScene() {
 
 		if (!GameData.GetInstance().GetEventFlg("FLG_GET_MAP")) {
 
@@ -153,11 +153,11 @@ public class EventController : CommonController {
 
 			} else {
 				///ルームネーム表記
-				var pref1 = Resources.Load<GameObject>("Prefab/RoomName");
-				GameObject instance1 = Instantiate(pref1,Vector3.zero,Quaternion.identity);
-				instance1.transform.SetParent(GameObject.Find("Canvas").transform, false);
-				instance1.transform.SetAsFirstSibling ();
-				instance1.GetComponentInChildren<Text>().text = dic[GameData.GetInstance().SceneString].room_name;
+				var pref = Resources.Load<GameObject>("Prefab/RoomName");
+				GameObject instance = Instantiate(pref,Vector3.zero,Quaternion.identity);
+				instance.transform.SetParent(GameObject.Find("Canvas").transform, false);
+				instance.transform.SetAsFirstSibling ();
+				instance.GetComponentInChildren<Text>().text = dic[GameData.GetInstance().SceneString].room_name;
 			}
 
 			GameData.GetInstance ().CanTouchFlg = true;
@@ -565,18 +565,18 @@ public class EventController : CommonController {
 	}
 
 	//イベントを終了する
-	public void EndEvent(string all_pram , string event_name="") {
+	public void EndEvent(string all_param , string event_name="") {
 
 		Message.SetActive(false);
 		msg_remaining_sec = -1;
 		Item.SetActive(false);
 
-		string[] prams = all_pram.Split(',');	//余計なスペースも消しておく
-		List<string> param1 = new List<string>();
-		param1.AddRange(prams);
+		string[] param_array = all_param.Split(',');	//余計なスペースも消しておく
+		List<string> param_list = new List<string>();
+		param_list.AddRange(param_array);
 
 //		isEndPrefab:PrefabCreateで作ったものまで消す判定
-		if (param1.Contains("isNotEndPrefab")) {
+		if (param_list.Contains("isNotEndPrefab")) {
 
 		} else {
 		
@@ -588,7 +588,7 @@ public class EventController : CommonController {
 		Dictionary<string,SceneData.Param> dic = GameData.GetInstance().GetSceneDic();
 
 		//戻るボタンの処理 isDspBackBtn
-		if (param1.Contains("isDspBackBtn")) {
+		if (param_list.Contains("isDspBackBtn")) {
 
 			if(FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().isActiveAndEnabled && dic[GameData.GetInstance().SceneString].camera_fov != 0) {
 				//2回戻るボタンの場合
@@ -606,7 +606,7 @@ public class EventController : CommonController {
 				FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
 
-			} else if(param1.Contains("isNotEndFullImg")) {
+			} else if(param_list.Contains("isNotEndFullImg")) {
 				//カメラが動いている画面の場合　はっきりしないとき？
 				FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
@@ -624,11 +624,11 @@ public class EventController : CommonController {
 				FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
 
-			} else  if(param1.Contains("isDspImg")) {
+			} else  if(param_list.Contains("isDspImg")) {
 				//カメラが動いている画面で、フルイメージを表示したままにするとき
 				FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
-			} else if(param1.Contains("isNotEndFullImg")) {
+			} else if(param_list.Contains("isNotEndFullImg")) {
 				//カメラが動いている画面の場合で、戻るボタンがない場合
 				FullImgObj.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
 
@@ -638,33 +638,33 @@ public class EventController : CommonController {
 		}
 	
 		//イベントのタッチ設定を変更
-		if (param1.Contains("isNotTouch")) {
+		if (param_list.Contains("isNotTouch")) {
 			GameData.GetInstance().CanTouchFlg = false;
 		} else {
 			GameData.GetInstance().CanTouchFlg = true;
 		}
 
 		//UI
-		if (param1.Contains("isNotUI")) {
+		if (param_list.Contains("isNotUI")) {
 			GameData.GetInstance().CanPushUIFlg = false;
 		} else {
 			GameData.GetInstance().CanPushUIFlg = true;
 		}
 
 		//マップボタンの表示
-		if (param1.Contains("isNotMap")) {
+		if (param_list.Contains("isNotMap")) {
 			UIController ui = GameObject.Find ("Canvas").GetComponent<UIController> ();
 			ui.ChangeMapBtn (false);
 		}
 
-		if (param1.Contains("isMap")) {
+		if (param_list.Contains("isMap")) {
 			UIController ui = GameObject.Find ("Canvas").GetComponent<UIController> ();
 			ui.ChangeMapBtn (true);
 		}
 
 		//カメラの持ち帰り処理
 
-		if (!param1.Contains ("isNotCamera") && null != GameObject.Find ("CameraObject/Main Camera")) {
+		if (!param_list.Contains ("isNotCamera") && null != GameObject.Find ("CameraObject/Main Camera")) {
 			//Fovを戻す
 			GameObject.Find ("CameraObject/Main Camera").GetComponent<Camera> ().fieldOfView = dic [GameData.GetInstance ().SceneString].camera_fov;
 			//角度を戻す（横軸）
@@ -678,7 +678,7 @@ public class EventController : CommonController {
 			GameObject.Find ("Manager").GetComponent<EventController> ().StartEvent ();
 		} else {
 			//次のイベントをどうするか
-			if (param1.Contains ("isNext")) {
+			if (param_list.Contains ("isNext")) {
 				SetEventNo ();
 			} else {
 				event_key = string.Empty;
@@ -745,9 +745,9 @@ public class EventController : CommonController {
 		float rotate = 0;
 		if (float.TryParse (angle, out rotate)) {
 			//時間経過の処理を追加
-			float starTime = Time.time;
+			float startTime = Time.time;
 			Observable.Timer (TimeSpan.FromSeconds (0.010)).Subscribe (_ => {
-				PlayRotateAnimX(rotate , starTime);
+				PlayRotateAnimX(rotate , startTime);
 			});
 		} else {
 			Debug.LogError("RotateCameraXの値がおかしい");
@@ -756,7 +756,7 @@ public class EventController : CommonController {
 		SetEventNo ();
 	}
 	
-	private void PlayRotateAnimX(float rotate ,float starTime) {
+	private void PlayRotateAnimX(float rotate ,float startTime) {
 		
 		GameObject cObj = GameObject.Find ("CameraObject");
 
@@ -766,11 +766,11 @@ public class EventController : CommonController {
 		} else {
 
 		Quaternion target_rotation = Quaternion.Euler(rotate, cObj.transform.eulerAngles.y, cObj.transform.eulerAngles.z);
-			float time = Time.time - starTime;
+			float time = Time.time - startTime;
 			cObj.transform.rotation = Quaternion.Slerp(cObj.transform.rotation, target_rotation, time);
 			if (time < 1) {
 				Observable.Timer (TimeSpan.FromSeconds (0.010)).Subscribe (_ => {
-					PlayRotateAnimX(rotate , starTime);
+					PlayRotateAnimX(rotate , startTime);
 				});
 			}
 
@@ -797,9 +797,9 @@ public class EventController : CommonController {
 			}
 			
 			//時間経過の処理を追加
-			float starTime = Time.time;
+			float startTime = Time.time;
 			Observable.Timer (TimeSpan.FromSeconds (time)).Subscribe (_ => {
-				PlayRotateAnimY (rotate ,starTime,time);
+				PlayRotateAnimY (rotate ,startTime,time);
 			});
 			
 		} else {
@@ -813,7 +813,7 @@ public class EventController : CommonController {
 	
 	
 	
-	private void PlayRotateAnimY(float rotate ,float starTime , float time) {
+	private void PlayRotateAnimY(float rotate ,float startTime , float time) {
 		
 		GameObject cObj = GameObject.Find ("CameraObject");
 		
@@ -827,13 +827,13 @@ public class EventController : CommonController {
 			cObj.transform.rotation = Quaternion.Slerp (cObj.transform.rotation, target_rotation, 0.3f);
 
 			Observable.Timer (TimeSpan.FromSeconds (0.001f)).Subscribe (_ => {
-				PlayRotateAnimY (rotate ,starTime,time);
+				PlayRotateAnimY (rotate ,startTime,time);
 			});
 		}
 		
 	}
 	
-	private void RepeatCameraRotateAnimY(float rotate ,float starTime) {
+	private void RepeatCameraRotateAnimY(float rotate ,float startTime) {
 		
 	}
 	
@@ -1339,7 +1339,7 @@ public class EventController : CommonController {
 	}
 
 	//360度処理を呼び出す
-	private void Change360ViewImmediate(string all_chabge_prefab_no , string str_scene_no) {
+	private void Change360ViewImmediate(string all_change_prefab_no , string str_scene_no) {
 
 		int view_scene_no = 0;
 		if (!int.TryParse (str_scene_no, out view_scene_no)) {
@@ -1348,9 +1348,9 @@ public class EventController : CommonController {
 			return;
 		}
 
-		string[] param1 = all_chabge_prefab_no.Split (',');
+		string[] prefab_no_array = all_change_prefab_no.Split (',');
 		List<string> target = new List<string> ();
-		target.AddRange (param1);
+		target.AddRange (prefab_no_array);
 
 
 		foreach(string key in target) {
@@ -1362,7 +1362,7 @@ public class EventController : CommonController {
 		SetEventNo ();
 	}
 
-	private void Change360ViewFade(string all_chabge_prefab_no , string str_scene_no) {
+	private void Change360ViewFade(string all_change_prefab_no , string str_scene_no) {
 
 		int view_scene_no = 0;
 		if (!int.TryParse (str_scene_no, out view_scene_no)) {
@@ -1371,9 +1371,9 @@ public class EventController : CommonController {
 			return;
 		}
 
-		string[] param1 = all_chabge_prefab_no.Split (',');
+		string[] prefab_no_array = all_change_prefab_no.Split (',');
 		List<string> target = new List<string> ();
-		target.AddRange (param1);
+		target.AddRange (prefab_no_array);
 		foreach(string key in target) {
 			if (null != GameObject.Find ("View/Sphere/polygon_" + key) ) {
 

@@ -476,17 +476,17 @@ public class EventScript : MonoBehaviour{
         //挑戦への道
         int point = 25;
         Dictionary<string, string> ac_dic = new Dictionary<string, string>();
-        var deta_dic = GameData.GetInstance().GetAchievementDic();
+        var data_dic = GameData.GetInstance().GetAchievementDic();
 
-        foreach (string key in deta_dic.Keys)
+        foreach (string key in data_dic.Keys)
         {
-            if (GameData.GetInstance().GetEventFlg(deta_dic[key].flgName))
+            if (GameData.GetInstance().GetEventFlg(data_dic[key].flgName))
             {
                 //comsole上に表示
                 GameObject.Find("GAv4").GetComponent<AnalyticsManager>().SendAchievement(key);
                 try
                 {
-                    point += int.Parse(deta_dic[key].point);
+                    point += int.Parse(data_dic[key].point);
                 }
                 catch
                 {
@@ -494,7 +494,7 @@ public class EventScript : MonoBehaviour{
             }
             else
             {
-                ac_dic.Add(key, deta_dic[key].hint);
+                ac_dic.Add(key, data_dic[key].hint);
             }
         }
         //記録
@@ -526,11 +526,10 @@ public class EventScript : MonoBehaviour{
 	public void PushTop()
 	{
 		//タイトルに戻るかどうか確認
-		UnityEngine.GameObject gameObject = 
-            Instantiate(Resources.Load<UnityEngine.GameObject>("Prefab/Title/ShareEDPop"), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
+		GameObject share_pop = Instantiate(Resources.Load<GameObject>("Prefab/Title/ShareEDPop"), Vector3.zero, Quaternion.identity);
 		//オブジェクト名セット
-		gameObject.name = "ShareEDPop";
-		gameObject.transform.SetParent(transform, false);
+		share_pop.name = "ShareEDPop";
+		share_pop.transform.SetParent(transform, false);
 	}
 
 	/// <summary>

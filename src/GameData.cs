@@ -537,7 +537,7 @@ public class GameData {
 	}
 
 	// 全ヒントと解放済みか
-	public Dictionary<string, bool> SetHintReleaseDic() {
+	public Dictionary<string, bool> GetHintReleaseDic() {
 		Dictionary<string, bool> dic = new Dictionary<string, bool>();
 		foreach (string key in hint_dic.Keys) {
 			dic.Add(key, IsHintRelease(key));

@@ -147,7 +147,7 @@ public class HintScript : MonoBehaviour {
                 GameData.GetInstance().SetHintRelease(select_no);
                 DisplayContent(select_no);
 
-                Dictionary<string, bool> flg_dic = GameData.GetInstance().SetHintReleaseDic();
+                Dictionary<string, bool> flg_dic = GameData.GetInstance().GetHintReleaseDic();
                 foreach (bool rel in flg_dic.Values)
                 {
                     if(!rel)
@@ -336,14 +336,14 @@ public class HintScript : MonoBehaviour {
 
         if(result.isSuccess) {
             SA_Singleton<AndroidInAppPurchaseManager>.Instance.RetrieveProducDetails();
-            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinised;
+            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinished;
         } else {
             Debug.Log("store!! no!!");
         }
     }
 
-    private static void OnRetrieveProductsFinised(BillingResult result) {
-        AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
+    private static void OnRetrieveProductsFinished(BillingResult result) {
+        AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinished;
 
         if(result.isSuccess) {
             foreach(GoogleProductTemplate template in SA_Singleton<AndroidInAppPurchaseManager>.instance.Inventory.Products) {
@@ -358,37 +358,37 @@ public class HintScript : MonoBehaviour {
         Debug.Log("Connection Responce: " + result.response.ToString() + " " + result.message);
     }
 
-    private static void SetItemPriceAndroid(string tpl, float price)
+    private static void SetItemPriceAndroid(string sku, float price)
     {
-        Debug.Log("Loaded product id: " + tpl);
+        Debug.Log("Loaded product id: " + sku);
         Debug.Log("Loaded price: " + price);
 
-        if ("mueitou2_magatama_5" == tpl)
+        if ("mueitou2_magatama_5" == sku)
         {
             GameObject.Find("Canvas/HintPop/Shop/Scroll/Viewport/Content/1/Price").GetComponent<Text>().text =
                 "¥ " + price.ToString();
         }
-        else if ("mueitou2_magatama_11" == tpl)
+        else if ("mueitou2_magatama_11" == sku)
         {
             GameObject.Find("Canvas/HintPop/Shop/Scroll/Viewport/Content/2/Price").GetComponent<Text>().text =
                 "¥ " + price.ToString();
         }
-        else if ("mueitou2_magatama_18" == tpl)
+        else if ("mueitou2_magatama_18" == sku)
         {
             GameObject.Find("Canvas/HintPop/Shop/Scroll/Viewport/Content/3/Price").GetComponent<Text>().text =
                 "¥ " + price.ToString();
         }
-        else if ("mueitou2_magatama_28" == tpl)
+        else if ("mueitou2_magatama_28" == sku)
         {
             GameObject.Find("Canvas/HintPop/Shop/Scroll/Viewport/Content/4/Price").GetComponent<Text>().text =
                 "¥ " + price.ToString();
         }
-        else if ("mueitou2_magatama_40" == tpl)
+        else if ("mueitou2_magatama_40" == sku)
         {
             GameObject.Find("Canvas/HintPop/Shop/Scroll/Viewport/Content/5/Price").GetComponent<Text>().text =
                 "¥ " + price.ToString();
         }
-        else if ("mueitou2_not_ad" == tpl)
+        else if ("mueitou2_not_ad" == sku)
         {
         }
     }

@@ -15,21 +15,21 @@ public class MapScript : MonoBehaviour
     void Start()
     {
         // 現在の場所のマップを表示する
-        string str = GameData.GetInstance().GetNowMapFloor();
-        GameObject map_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity);
+        string floor_name = GameData.GetInstance().GetNowMapFloor();
+        GameObject map_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + floor_name), Vector3.zero, Quaternion.identity);
         map_obj.transform.SetParent(this.transform, false);
-        map_obj.name = "MAP_" + str;
+        map_obj.name = "MAP_" + floor_name;
 
         // 押せないようにしておく
-        this.transform.FindChild("MAP_" + str + "/" + GameData.GetInstance().GetNowPlaceKey()).GetComponent<Button>().interactable = false;
+        this.transform.FindChild("MAP_" + floor_name + "/" + GameData.GetInstance().GetNowPlaceKey()).GetComponent<Button>().interactable = false;
 
-        if (str.Equals("F1")) {
+        if (floor_name.Equals("F1")) {
             now_floor_num = F1;
-        } else if(str.Equals("F2")) {
+        } else if(floor_name.Equals("F2")) {
             now_floor_num = F2;
-        } else if (str.Equals("B1")){
+        } else if (floor_name.Equals("B1")){
             now_floor_num = B1;
-        } else if (str.Equals("OUTSIDE"))
+        } else if (floor_name.Equals("OUTSIDE"))
         {
             now_floor_num = OUTSIDE;
         }
@@ -101,15 +101,15 @@ public class MapScript : MonoBehaviour
     }
     private void CreateFloorPrefab() {
         // 表示されるマップをF1→F2→B1→F1の順で表示させる
-        string str = GetFloorString();
+        string floor_name = GetFloorString();
 
-        GameObject map_floor_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + str), Vector3.zero, Quaternion.identity);
+        GameObject map_floor_obj = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + floor_name), Vector3.zero, Quaternion.identity);
         map_floor_obj.transform.SetParent(this.transform, false);
-        map_floor_obj.name = "MAP_" + str;
+        map_floor_obj.name = "MAP_" + floor_name;
 
-        if (null != this.transform.FindChild("MAP_" + str + "/" + GameData.GetInstance().GetNowPlaceKey()))
+        if (null != this.transform.FindChild("MAP_" + floor_name + "/" + GameData.GetInstance().GetNowPlaceKey()))
         {
-            this.transform.FindChild("MAP_" + str + "/" + GameData.GetInstance().GetNowPlaceKey()).GetComponent<Button>().interactable = false;
+            this.transform.FindChild("MAP_" + floor_name + "/" + GameData.GetInstance().GetNowPlaceKey()).GetComponent<Button>().interactable = false;
         }
 
     }

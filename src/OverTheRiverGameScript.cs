@@ -72,14 +72,14 @@ public class OverTheRiverGameScript : MonoBehaviour
         int file_count = 0;
         int sea_count = 0;
 
-        int file_count_movibed = 0;
+        int file_count_moved = 0;
         int sea_count_moved = 0;
         foreach (int index in position_list.Keys) {
             if (position_list[index])
             {
                 if (index < 4)
                 {
-                    file_count_movibed++;
+                    file_count_moved++;
                 }
                 else {
                     sea_count_moved++;
@@ -110,7 +110,7 @@ public class OverTheRiverGameScript : MonoBehaviour
             }
             );
         }
-        else if (sea_count_moved < file_count_movibed && 0 < sea_count_moved)
+        else if (sea_count_moved < file_count_moved && 0 < sea_count_moved)
         {
             SoundController.GetInstance().StopBGM();
             SoundController.GetInstance().PlaySEWithVolume("206", 1.0f);
@@ -125,7 +125,7 @@ public class OverTheRiverGameScript : MonoBehaviour
             );
 
         }
-        else if (sea_count_moved == file_count_movibed && file_count_movibed == 3)
+        else if (sea_count_moved == file_count_moved && file_count_moved == 3)
         {
             SoundController.GetInstance().StopBGM();
             SoundController.GetInstance().PlaySEWithVolume("205", 1.0f);

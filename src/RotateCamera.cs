@@ -99,8 +99,8 @@ public class RotateCamera : MonoBehaviour
 					peopleShadowTimer =-1;
 					//位置調整してTextをテキストを出す
 					isShadow = true;
-					var peopleShowdow = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_PEOPLE_SHADOW"), Vector3.zero, Quaternion.identity);
-					peopleShowdow.name="PREFAB_PEOPLE_SHADOW";
+					var peopleShadow = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_PEOPLE_SHADOW"), Vector3.zero, Quaternion.identity);
+					peopleShadow.name="PREFAB_PEOPLE_SHADOW";
 
 					GameData.GetInstance().SetEventFlg("FLG_PEOPLE_SHADOW");
 				}

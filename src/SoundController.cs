@@ -14,7 +14,7 @@ public class SoundController : MonoBehaviour {
     private bool _isFadeOut;
     private Dictionary<string, AudioClip> audioClips = new Dictionary<string, AudioClip>();	//AudioClipのデータベース
     private string _nextSEName = string.Empty;
-    private string _nextRamdumSEName = string.Empty;
+    private string _nextRandumSEName = string.Empty;
     private string _nextBGMName = string.Empty;
     private string _nextBGMName2 = string.Empty;
     private float _bgmFadeSpeedRate = 0.9f;
@@ -289,8 +289,8 @@ public class SoundController : MonoBehaviour {
             Debug.Log(seName + "という名前のSEがありません");
             return;
         }
-        _nextRamdumSEName = seName;
-        AttachRandumSESource.PlayOneShot(audioClips[_nextRamdumSEName]);
+        _nextRandumSEName = seName;
+        AttachRandumSESource.PlayOneShot(audioClips[_nextRandumSEName]);
     }
 
     public void SwitchSEAudioSource(bool flg) {

@@ -13,7 +13,7 @@ public class TimerController : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		CalculateRocoveryTime ();
+		CalculateRecoveryTime ();
 
 		//一分ごとにプレイ時間を更新
 		InvokeRepeating("UpdatePlayTime",60,60);
@@ -46,9 +46,9 @@ public class TimerController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Calculates the rocovery time.
+	/// Calculates the recovery time.
 	/// </summary>
-	private void CalculateRocoveryTime()
+	private void CalculateRecoveryTime()
 	{
 		second = (float) (DateTime.Now - GameData.GetInstance().ADsTime).TotalSeconds;
 		start_time = Time.time - second;

@@ -106,7 +106,7 @@ public class TitleController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Transforms the title okay main.
+	/// Transforms to the title main.
 	/// </summary>
 	private void TransformTitleMain()
 	{		
@@ -122,7 +122,7 @@ public class TitleController : MonoBehaviour {
 
 			GooglePlayManager.ActionOAuthTokenLoaded += ActionOAuthTokenLoaded;
 			GooglePlayManager.ActionAvailableDeviceAccountsLoaded += ActionAvailableDeviceAccountsLoaded;
-			GooglePlayManager.ActionAchievementsLoaded += OnAchievmnetsLoadedInfoListner;
+			GooglePlayManager.ActionAchievementsLoaded += OnAchievementsLoadedInfoListener;
 
 			if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED) {
 				OnPlayerConnected();
@@ -141,7 +141,7 @@ public class TitleController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Displaies the okay main.
+	/// Displays the title main.
 	/// </summary>
 	private void DisplayTitleMain()
 	{
@@ -192,7 +192,7 @@ public class TitleController : MonoBehaviour {
 			GooglePlayManager.ActionAvailableDeviceAccountsLoaded -= ActionAvailableDeviceAccountsLoaded;
 			GooglePlayManager.ActionOAuthTokenLoaded -= ActionOAuthTokenLoaded;
 
-			GooglePlayManager.ActionAchievementsLoaded -= OnAchievmnetsLoadedInfoListner;
+			GooglePlayManager.ActionAchievementsLoaded -= OnAchievementsLoadedInfoListener;
 		}
 	}
 
@@ -266,7 +266,7 @@ public class TitleController : MonoBehaviour {
 	//--------------------------------------
 	//  EVENTS
 	//--------------------------------------
-	void OnAchievmnetsLoadedInfoListner(GooglePlayResult res) {
+	void OnAchievementsLoadedInfoListener(GooglePlayResult res) {
 
 
 		GPAchievement achievement1 = GooglePlayManager.Instance.GetAchievement(UNLOCK_ACHIEVEMENT_ID_1);
@@ -322,11 +322,11 @@ public class TitleController : MonoBehaviour {
 		
 		
 		AndroidDialog dialog =  AndroidDialog.Create("Accounts Loaded", accs_string, "Sign With Fitst one", "Do Nothing");
-		dialog.ActionComplete += SighDialogComplete;
+		dialog.ActionComplete += SignDialogComplete;
 
 	}
 
-	private void SighDialogComplete(AndroidDialogResult res) {
+	private void SignDialogComplete(AndroidDialogResult res) {
 		if(res == AndroidDialogResult.YES) {
 			
 			GooglePlayConnection.Instance.Connect(GooglePlayManager.Instance.deviceGoogleAccountList[0]);

@@ -26,7 +26,7 @@ public class UIController : MonoBehaviour
     // PRESS UI
     GameObject OpenPopup;
 
-    GameObject[] respawns;
+    GameObject[] ui_buttons;
 
     // ---------------------------------------------
     // 初期化
@@ -34,7 +34,7 @@ public class UIController : MonoBehaviour
     void Start()
     {
         // フラスコ・UI・オブジェクト全てをUIButtonのタグで取得
-        respawns = GameObject.FindGameObjectsWithTag("UIButton");
+        ui_buttons = GameObject.FindGameObjectsWithTag("UIButton");
         
         GameData.GetInstance().ObserveEveryValueChanged(x => x.CanPushUIFlg)
             .Subscribe(_ =>
@@ -42,21 +42,21 @@ public class UIController : MonoBehaviour
                 var gameData = GameData.GetInstance();
                 if (gameData.CanPushUIFlg)
                 {
-                    foreach (var respawn in respawns)
+                    foreach (var ui_button in ui_buttons)
                     {
-                        if (null != respawn && null != respawn.GetComponent<Button>())
+                        if (null != ui_button && null != ui_button.GetComponent<Button>())
                         {
-                            respawn.GetComponent<Button>().interactable = true;
+                            ui_button.GetComponent<Button>().interactable = true;
                         }
                     }
                 }
                 else
                 {
-                    foreach (var respawn in respawns)
+                    foreach (var ui_button in ui_buttons)
                     {
-                        if (null != respawn && null != respawn.GetComponent<Button>())
+                        if (null != ui_button && null != ui_button.GetComponent<Button>())
                         {
-                            respawn.GetComponent<Button>().interactable = false;
+                            ui_button.GetComponent<Button>().interactable = false;
                         }
                     }
                 }
@@ -150,8 +150,8 @@ public class UIController : MonoBehaviour
         obj.transform.SetSiblingIndex(2);
         if (null == OpenPopup)
         {
-            bool ag = UnityEngine.Random.Range(0, 100) < 1;
-            if (ag)
+            bool appear_ghost = UnityEngine.Random.Range(0, 100) < 1;
+            if (appear_ghost)
             {
                 var ghost = Instantiate(Resources.Load<GameObject>("Prefab/Common/PREFAB_ITEM_POP_GHOST"), Vector3.zero, Quaternion.identity);
                 ghost.transform.SetParent(this.transform.FindChild(BTN_ITEM), false);
@@ -289,12 +289,12 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            var memu_sprites = Resources.LoadAll<Sprite>("img/item/item");
-            if(null == Array.Find(memu_sprites, sprite =>  { return sprite.name.Equals("icon_" + GameData.GetInstance().SetItem); }))
+            var icon_sprites = Resources.LoadAll<Sprite>("img/item/item");
+            if(null == Array.Find(icon_sprites, sprite =>  { return sprite.name.Equals("icon_" + GameData.GetInstance().SetItem); }))
             {
-                memu_sprites = Resources.LoadAll<Sprite>("img/item/item2");
+                icon_sprites = Resources.LoadAll<Sprite>("img/item/item2");
             }
-            SetItemIcon.transform.FindChild("Item").gameObject.GetComponent<Image>().sprite = Array.Find(memu_sprites, sprite => { return sprite.name.Equals("icon_" + GameData.GetInstance().SetItem); });
+            SetItemIcon.transform.FindChild("Item").gameObject.GetComponent<Image>().sprite = Array.Find(icon_sprites, sprite => { return sprite.name.Equals("icon_" + GameData.GetInstance().SetItem); });
             SetItemIcon.SetActive(true);
         }
 
